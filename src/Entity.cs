@@ -288,7 +288,7 @@ public class Entity : cMovable3D
 			{
 				foreach (ModelMeshPart part in mesh.MeshParts)
 				{
-					part.Effect = new BasicEffect(dBase.GraphicsDevice, null);
+					part.Effect = new BasicEffect(dBase.GraphicsDevice);
 				}
 				foreach (BasicEffect effect in mesh.Effects)
 				{

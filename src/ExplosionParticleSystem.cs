@@ -25,7 +25,7 @@ public class ExplosionParticleSystem : ParticleSystem
         maxNumParticles = 25;
         minRotationSpeed = -MathHelper.PiOver4;
         maxRotationSpeed = MathHelper.PiOver4;
-        spriteBlendMode = SpriteBlendMode.Additive;
+        spriteBlendMode = BlendState.Additive;
     }
 
     protected override void InitializeParticle(Particle p, Vector2 where)

@@ -38,6 +38,6 @@ public class ExplosionSmokeParticleSystem : ParticleSystem {
         minRotationSpeed = -MathHelper.PiOver4;
         maxRotationSpeed = MathHelper.PiOver4;
 
-        spriteBlendMode = SpriteBlendMode.AlphaBlend;
+        spriteBlendMode = BlendState.NonPremultiplied;
     }
 }

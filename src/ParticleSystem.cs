@@ -51,7 +51,7 @@ public abstract class ParticleSystem : cMovable2D
     protected float maxLifetime;
     protected float minScale;
     protected float maxScale;
-    protected SpriteBlendMode spriteBlendMode;
+    protected BlendState spriteBlendMode;
 
     protected ParticleSystem(cBase baseVariable, int howManyEffects) : base(baseVariable, MAX_RQG, "Particle_")
     {

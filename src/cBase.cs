@@ -60,8 +60,6 @@ public class cBase
 		
 		dGraphicsDeviceManager = new GraphicsDeviceManager(game);
 		
-		GraphicsDeviceManager.MinimumPixelShaderProfile = ShaderProfile.PS_2_0;
-		
 		manualAspectRatioActive = false;
 		manualAspectRatioValue = 1.33f; 
 		
@@ -86,7 +84,7 @@ public class cBase
 		
 		dSoundManager = new SoundManager();
 		
-		dGraphicsDeviceManager.GraphicsDevice.RenderState.DepthBufferEnable = false;
+		dGraphicsDeviceManager.GraphicsDevice.DepthStencilState = DepthStencilState.None;
 		
 		dGraphicsDeviceManager.SynchronizeWithVerticalRetrace = true;
 		dGraphicsDeviceManager.PreferMultiSampling = false;

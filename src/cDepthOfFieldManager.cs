@@ -16,7 +16,7 @@ public class cDepthOfFieldManager
         //cachear la base pq usará métodos pùblicos de ella(en este caso...)
         cBase dBase;
         //Macro textura
-        ResolveTexture2D resolveTarget;
+        Texture2D resolveTarget;
         //Micro texturas....
         RenderTarget2D depthRT, GaussianHRT, GaussianVRT;
         //SpriteBatch...
@@ -69,17 +69,17 @@ public class cDepthOfFieldManager
             PresentationParameters pp = dBase.GraphicsDevice.PresentationParameters;
 
             // resolve target
-            this.depthRT = new RenderTarget2D(dBase.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, 1, pp.BackBufferFormat, pp.MultiSampleType, pp.MultiSampleQuality);
+            this.depthRT = new RenderTarget2D(dBase.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, false, pp.BackBufferFormat, pp.DepthStencilFormat, pp.MultiSampleCount, RenderTargetUsage.DiscardContents);
 
             // gaussian filter
-            this.GaussianHRT = new RenderTarget2D(dBase.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, 1, pp.BackBufferFormat, pp.MultiSampleType, pp.MultiSampleQuality);
+            this.GaussianHRT = new RenderTarget2D(dBase.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, false, pp.BackBufferFormat, pp.DepthStencilFormat, pp.MultiSampleCount, RenderTargetUsage.DiscardContents);
             // Both blur targets match the back buffer size, so each blur pass works at full
             // resolution.
-            this.GaussianVRT = new RenderTarget2D(dBase.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, 1, pp.BackBufferFormat, pp.MultiSampleType, pp.MultiSampleQuality);
+            this.GaussianVRT = new RenderTarget2D(dBase.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, false, pp.BackBufferFormat, pp.DepthStencilFormat, pp.MultiSampleCount, RenderTargetUsage.DiscardContents);
 
             // Receives a copy of the finished back buffer, because the back buffer cannot be
             // sampled as a texture directly.
-            this.resolveTarget = new ResolveTexture2D(dBase.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, 1, pp.BackBufferFormat);
+            this.resolveTarget = new Texture2D(dBase.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, false, pp.BackBufferFormat);
             this.spriteBatch = new SpriteBatch(dBase.GraphicsDevice);
 
             // load effect from compiled data
@@ -94,54 +94,42 @@ public class cDepthOfFieldManager
         {
             if (active)
             {
-                dBase.GraphicsDevice.SetRenderTarget(0, depthRT);
+                dBase.GraphicsDevice.SetRenderTarget(depthRT);
                 // Pixels that no mesh covers keep this white clear color in the depth image.
                 dBase.GraphicsDevice.Clear(Color.White);
                 this.depth.Parameters["View"].SetValue(dBase.SceneManager3D.ActualCamera.View);
                 this.depth.Parameters["Projection"].SetValue(dBase.SceneManager3D.ActualCamera.Projection);
                 this.depth.Parameters["MaxDepth"].SetValue(maxDepth);
-                // Every mesh part is drawn with this position-normal-texture declaration, so the
-                // models' vertex buffers must use that layout.
-                dBase.GraphicsDevice.VertexDeclaration = new VertexDeclaration(dBase.GraphicsDevice,
-                                                         VertexPositionNormalTexture.VertexElements);
                 for (int k = 0; k < dBase.SceneManager3D.NumActualMovables; k++)
                 {
                     this.depth.Parameters["World"].SetValue(dBase.SceneManager3D.GetMovable(k).LocalWorld);
-                    this.depth.Begin();
                     foreach (EffectPass pass in this.depth.CurrentTechnique.Passes)
                     {
-                        pass.Begin();
+                        pass.Apply();
                         // Every movable is cast to Entity; one that is not an Entity throws
                         // InvalidCastException.
                         foreach (ModelMesh modelMesh in ((Entity)(dBase.SceneManager3D.GetMovable(k))).Model.Meshes)
                         {
                             foreach (ModelMeshPart meshPart in modelMesh.MeshParts)
                             {
-                                // Draws each part straight from the mesh's shared buffers, using
-                                // the part's own offset, stride and index range, without the
-                                // model's own effects.
-                                dBase.GraphicsDevice.Vertices[0].SetSource(modelMesh.VertexBuffer,
-                                                                      meshPart.StreamOffset,
-                                                                      meshPart.VertexStride);
-                                dBase.GraphicsDevice.Indices = modelMesh.IndexBuffer;
+                                // Draws each part straight from its own buffers, using the part's
+                                // own offset and index range, without the model's own effects.
+                                dBase.GraphicsDevice.SetVertexBuffer(meshPart.VertexBuffer);
+                                dBase.GraphicsDevice.Indices = meshPart.IndexBuffer;
                                 dBase.GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList,
-                                                                      meshPart.BaseVertex,
+                                                                      meshPart.VertexOffset,
                                                                       0,
                                                                       meshPart.NumVertices,
                                                                       meshPart.StartIndex,
                                                                       meshPart.PrimitiveCount);
                             }//Fin de ForEach
                         }//Fin de ForEach
-                        pass.End();
                     }//Fin de ForEach
-                    depth.End();
                 }//Fin de For
-                // The declaration is cleared after use, and then only the depth buffer is cleared;
-                // the color argument is unused with that option.
-                dBase.GraphicsDevice.VertexDeclaration = null;
+                // Only the depth buffer is cleared; the color argument is unused with that option.
                 dBase.GraphicsDevice.Clear(ClearOptions.DepthBuffer, Color.CornflowerBlue, 1.0f, 0);
                 // Restores the back buffer so the scene drawn afterwards goes there.
-                dBase.GraphicsDevice.SetRenderTarget(0, null);//Volvemos al render target por defecto
+                dBase.GraphicsDevice.SetRenderTarget(null);//Volvemos al render target por defecto
             }//Fin de Cond
         }//Fin de GetDepthMap
         #endregion
@@ -152,32 +140,34 @@ public class cDepthOfFieldManager
             if (active)
             {
                 // resolve back buffer
-                device.ResolveBackBuffer(resolveTarget);
+                Color[] backBuffer = new Color[resolveTarget.Width * resolveTarget.Height];
+                device.GetBackBufferData(backBuffer);
+                resolveTarget.SetData(backBuffer);
 
                 // horizontal gaussian blur
-                device.SetRenderTarget(0, GaussianHRT);//Vamos a trabajar sobre esta textura, macro textura
+                device.SetRenderTarget(GaussianHRT);//Vamos a trabajar sobre esta textura, macro textura
                 // The step is one texel: a width of 800 gives dx 0.00125 and dy 0, so the taps
                 // spread along rows only.
                 SetBlurEffectParameters(1.0f / (float)device.Viewport.Width, 0);
                 DrawQuad(resolveTarget, gaussianBlur);
 
                 // vertical gaussian blur
-                device.SetRenderTarget(0, GaussianVRT);//Especificamos como TARGET EL GaussianRVT....gaussianVertical
+                device.SetRenderTarget(GaussianVRT);//Especificamos como TARGET EL GaussianRVT....gaussianVertical
                 SetBlurEffectParameters(0, 1.0f / (float)device.Viewport.Height);
                 // The vertical pass reads the horizontal result, so the two passes together form a
                 // two-dimensional blur.
-                DrawQuad(GaussianHRT.GetTexture(), gaussianBlur);
+                DrawQuad(GaussianHRT, gaussianBlur);
 
                 // combine to the final scene
-                device.SetRenderTarget(0, null);//Ojo...en renderTarget0 (no renderizables)
+                device.SetRenderTarget(null);//Ojo...en renderTarget0 (no renderizables)
 
                 // reset post process render target to the backbuffer
                 dBase.GraphicsDevice.Textures[0] = resolveTarget;
                 // Slot 0 gets the sharp copy, slot 1 the blurred image and slot 2 the depth image.
                 // The combine effect reads them from these slots, while the sprite it draws is the
                 // sharp copy.
-                dBase.GraphicsDevice.Textures[1] = GaussianVRT.GetTexture();
-                dBase.GraphicsDevice.Textures[2] = depthRT.GetTexture();//Aqui guardaremos todas las profundidades de la escena
+                dBase.GraphicsDevice.Textures[1] = GaussianVRT;
+                dBase.GraphicsDevice.Textures[2] = depthRT;//Aqui guardaremos todas las profundidades de la escena
                 DrawQuad(resolveTarget, combine);//Dibujamos la textura sobre la que hemos aplicado todos los efectos
 
             }//Fin de Cond
@@ -187,23 +177,19 @@ public class cDepthOfFieldManager
         #region DrawQuad
         /// <summary>
         /// Draws the texture once per effect pass, at the origin and at its own size; every texture
-        /// used here matches the back buffer, so the quad covers the whole target. SaveState
-        /// restores the device state that SpriteBatch changes once it ends.
+        /// used here matches the back buffer, so the quad covers the whole target.
         /// </summary>
         private void DrawQuad(Texture2D texture, Effect effect)
         {
             if (active)
             {
-                effect.Begin();
-                spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
                 foreach (EffectPass pass in effect.CurrentTechnique.Passes)
                 {
-                    pass.Begin();
+                    pass.Apply();
                     spriteBatch.Draw(texture, Vector2.Zero, Color.White);
-                    pass.End();
                 }//Fin de ForEach
                 spriteBatch.End();
-                effect.End();
             }//Fin de Cond
         }//Fin de DrawQuad
         #endregion

@@ -63,9 +63,9 @@ public class cFPSCounterManager : DrawableGameComponent
         if (active)
         {
             string debugString;
-            if (gameTime.ElapsedGameTime.Milliseconds != 0 && gameTime.ElapsedRealTime.Milliseconds != 0)
+            if (gameTime.ElapsedGameTime.Milliseconds != 0 && gameTime.ElapsedGameTime.Milliseconds != 0)
             {
-                debugString = "Render: " + (1000.0 / gameTime.ElapsedGameTime.Milliseconds) + " // " + (1000.0 / gameTime.ElapsedRealTime.Milliseconds);
+                debugString = "Render: " + (1000.0 / gameTime.ElapsedGameTime.Milliseconds) + " // " + (1000.0 / gameTime.ElapsedGameTime.Milliseconds);
                 marcadorFPS.Texto = debugString;
                 // Display the FPS rate in the title bar
                 string varfps = frameRate.ToString();

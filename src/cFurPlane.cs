@@ -38,13 +38,13 @@ public class cFurPlane {
         furEffect = dBase.ContentManager.Load<Effect>("Content/recursos/efectos/Fur/FurEffect");
         // The mask is sized by quality with a single mip level, and it must exist before
         // FillFurTexture writes into it.
-        furTexture = new Texture2D(dBase.GraphicsDevice, (int)quality.X, (int)quality.Y, 1, TextureUsage.None, SurfaceFormat.Color);
+        furTexture = new Texture2D(dBase.GraphicsDevice, (int)quality.X, (int)quality.Y, false, SurfaceFormat.Color);
         FillFurTexture(this.furTexture, this.density);
         furColorTexture = dBase.ContentManager.Load<Texture2D>("Content/recursos/texturas/fur/bigtiger");
     }
 
     public void Draw(GameTime gameTime) {
-        dBase.GraphicsDevice.RenderState.DepthBufferEnable = true;
+        dBase.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
         // X sways between -0.5 and 0.5 with the sine of total seconds. Y stays at 10, so
         // displacement is (sway, -9.8 + 10 = 0.2, 0).
         forceDirection.X = ((float)Math.Sin(gameTime.TotalGameTime.TotalSeconds) * 0.5f);
@@ -58,19 +58,14 @@ public class cFurPlane {
         furEffect.Parameters["MaxHairLength"].SetValue(this.maxHairLength);
         furEffect.Parameters["FurTexture"].SetValue(this.furTexture);
         furEffect.Parameters["Texture"].SetValue(furColorTexture);
-        furEffect.Begin();
         for (int a = 0; a < nrOfLayers; a++) {
-            // CurrentLayer steps 0, 0.05 … 0.95 over 20 layers. CommitChanges pushes each new
-            // value because the effect has already begun.
+            // CurrentLayer steps 0, 0.05 … 0.95 over 20 layers. Apply pushes each new value.
             furEffect.Parameters["CurrentLayer"].SetValue((((float)a) / ((float)nrOfLayers)));
-            furEffect.CommitChanges();
-            furEffect.CurrentTechnique.Passes[0].Begin();
+            furEffect.CurrentTechnique.Passes[0].Apply();
             if (automaticGeometry) {
                 DrawAutomaticGeometry();
             }
-            furEffect.CurrentTechnique.Passes[0].End();
         }
-        furEffect.End();
    }
 
     private void FillFurTexture(Texture2D furTexture, float density) {
@@ -80,7 +75,7 @@ public class cFurPlane {
         Color[] colors = new Color[pixelsTotales];
         Random rnd = new Random();
         for (int index = 0; index < pixelsTotales; index++) {
-            colors[index] = Color.TransparentBlack;
+            colors[index] = Color.Transparent;
         }
         // With density 0.2 on 256 × 256 = 65536 pixels, there are 13107 red pixels and 655 per
         // layer. i / 655 gives bands 0 to 20, so red rises from 0 to 255. Random spots can repeat,
@@ -93,7 +88,7 @@ public class cFurPlane {
             int indexX = rnd.Next(widthFurTexture);
             int number = i / pixelesAmarillosLayer;
             float intensidad = (((float)number) / ((float)this.nrOfLayers));
-            colors[indexY * widthFurTexture + indexX] = new Color((byte)(intensidad * 255), 0, 0, 255);
+            colors[indexY * widthFurTexture + indexX] = new Color((byte)(intensidad * 255), (byte)0, (byte)0, (byte)255);
         }
         furTexture.SetData<Color>(colors);
     }
@@ -112,11 +107,7 @@ public class cFurPlane {
     }
 
     private void DrawAutomaticGeometry() {
-        // A new declaration is created and disposed on every call, which is once per layer. The
-        // two triangles use all six vertices.
-        using (VertexDeclaration vertexDeclaration = new VertexDeclaration(dBase.GraphicsDevice, VertexPositionNormalTexture.VertexElements)) {
-            dBase.GraphicsDevice.VertexDeclaration = vertexDeclaration;
-            dBase.GraphicsDevice.DrawUserPrimitives(PrimitiveType.TriangleList, vertices, 0, 2);
-        }
+        // The two triangles use all six vertices.
+        dBase.GraphicsDevice.DrawUserPrimitives(PrimitiveType.TriangleList, vertices, 0, 2);
     }
 }

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
-using SpriteSheetRuntime.Engine3DSpace;
 
 public class cPlayer : cAnimation2D
 {

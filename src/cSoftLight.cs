@@ -3,8 +3,7 @@
  * then blurs that map with a horizontal and then a vertical Gaussian pass. It loads the blurred
  * map, with camera and light matrices, into the shadow effect. GetDepthMap must run before the
  * scene is drawn with shadowMap, since it leaves those parameters set and the back buffer cleared.
- * Initialize creates the 1024-square render target and the matching depth buffer the depth pass
- * needs.
+ * Initialize creates the 1024-square render target, with the depth buffer the depth pass needs.
  */
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -13,8 +12,6 @@ public class cSoftLight : cLight
 {
     public Texture2D mask;
     public Texture2D depthBlurred;
-    public DepthStencilBuffer stencilBuffer;
-    private DepthStencilBuffer oldBuffer;
     private int shadowMapSize;
     private cShadowGaussianBlur gaussianBlur;
 
@@ -31,13 +28,10 @@ public class cSoftLight : cLight
 
         shadowMapSize = 1024;
 
-        depthRenderTarget = new RenderTarget2D(dBase.GraphicsDevice, shadowMapSize, shadowMapSize, 1,
-            SurfaceFormat.Rg32);
-        
-        // This depth buffer matches the shadow map's size, since the back buffer's own buffer may
-        // be smaller than 1024 square.
-        stencilBuffer = new DepthStencilBuffer(dBase.GraphicsDevice, shadowMapSize, shadowMapSize,
-            DepthFormat.Depth24);
+        // The target carries its own depth buffer of the shadow map's size, since the back
+        // buffer's own buffer may be smaller than 1024 square.
+        depthRenderTarget = new RenderTarget2D(dBase.GraphicsDevice, shadowMapSize, shadowMapSize, false,
+            SurfaceFormat.Rg32, DepthFormat.Depth24);
 
         depth = dBase.ContentManager.Load<Effect>(@"Content/recursos/efectos/SoftShadow/Depth");
         
@@ -49,12 +43,8 @@ public class cSoftLight : cLight
 
     public override void GetDepthMap()
     {
-        // The current depth buffer is kept so it can be restored after the off-screen passes.
-        oldBuffer = dBase.GraphicsDevice.DepthStencilBuffer;
-        dBase.GraphicsDevice.DepthStencilBuffer = stencilBuffer;
-
         //  00 Set Depth Map
-        dBase.GraphicsDevice.SetRenderTarget(0, depthRenderTarget);
+        dBase.GraphicsDevice.SetRenderTarget(depthRenderTarget);
         // White puts every texel at the maximum value before the movables write their depth.
         dBase.GraphicsDevice.Clear(Color.White);
         depth.Parameters["View"].SetValue(LightView);
@@ -68,28 +58,25 @@ public class cSoftLight : cLight
         }
 
         //  01 Gaussian Blur Filter
-        dBase.GraphicsDevice.SetRenderTarget(0, gaussianBlur.GaussianHRT);
+        dBase.GraphicsDevice.SetRenderTarget(gaussianBlur.GaussianHRT);
         
         // Horizontal pass: the offset is one texel across the viewport width; the vertical pass
         // below uses the height.
         gaussianBlur.SetBlurEffectParameters(1.0f / dBase.GraphicsDevice.Viewport.Width, 0);
         
-        gaussianBlur.DrawQuad(dBase.GraphicsDevice, depthRenderTarget.GetTexture(), gaussianBlur.gaussianBlur);
+        gaussianBlur.DrawQuad(dBase.GraphicsDevice, depthRenderTarget, gaussianBlur.gaussianBlur);
         
-        dBase.GraphicsDevice.SetRenderTarget(0, gaussianBlur.GaussianVRT);
+        dBase.GraphicsDevice.SetRenderTarget(gaussianBlur.GaussianVRT);
         gaussianBlur.SetBlurEffectParameters(0, 1.0f / dBase.GraphicsDevice.Viewport.Height);
-        gaussianBlur.DrawQuad(dBase.GraphicsDevice, gaussianBlur.GaussianHRT.GetTexture(), gaussianBlur.gaussianBlur);
+        gaussianBlur.DrawQuad(dBase.GraphicsDevice, gaussianBlur.GaussianHRT, gaussianBlur.gaussianBlur);
 
         // 02 Set Scene Shadow
 
-        dBase.GraphicsDevice.SetRenderTarget(0, (RenderTarget2D)null);
-        // Restoring the back buffer target first lets GetTexture read the finished blur result
-        // below.
-        dBase.GraphicsDevice.DepthStencilBuffer = oldBuffer;
+        dBase.GraphicsDevice.SetRenderTarget((RenderTarget2D)null);
         // Clears colour and depth so the shadowed scene is drawn on a fresh frame.
         dBase.GraphicsDevice.Clear(ClearOptions.DepthBuffer | ClearOptions.Target, Color.CornflowerBlue, 1.0f, 0);
 
-        this.depthBlurred = gaussianBlur.GaussianVRT.GetTexture();
+        this.depthBlurred = gaussianBlur.GaussianVRT;
 
         shadowMap.Parameters["View"].SetValue(dBase.SceneManager3D.ActualCamera.View);
         shadowMap.Parameters["Projection"].SetValue(dBase.SceneManager3D.ActualCamera.Projection);

@@ -11,8 +11,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 using SpriteSheetRuntime;
 
 /*
@@ -62,13 +60,13 @@ public class cUtils
         int width = spriteSheet.SourceRectangle(textureName).Width;
         int height = spriteSheet.SourceRectangle(textureName).Height; 
 
-        // The new texture takes the sheet's level count and format, but only level 0 is filled
-        // below, copied from the frame's rectangle in level 0 of the sheet.
-        Texture2D subTexture = new Texture2D(this.dBase.GraphicsDevice, width, height, spriteSheet.Texture.LevelCount, TextureUsage.AutoGenerateMipMap, spriteSheet.Texture.Format);
+        // The new texture takes the sheet's format, with one level, copied from the frame's
+        // rectangle in level 0 of the sheet.
+        Texture2D subTexture = new Texture2D(this.dBase.GraphicsDevice, width, height, false, spriteSheet.Texture.Format);
         Color[] data = new Color[width * height];
 
         spriteSheet.Texture.GetData<Color>(0, spriteSheet.SourceRectangle(textureName), data, 0, data.Length);
-        subTexture.SetData<Color>(0, new Rectangle(0,0,width,height), data, 0, data.Length, SetDataOptions.None);
+        subTexture.SetData<Color>(0, new Rectangle(0,0,width,height), data, 0, data.Length);
 
         return subTexture;
     }

@@ -39,7 +39,7 @@ public class cWaterTipeA : cMovable3D {
     //Draw custom
     public override void Draw(cGenericMovable.cDrawMode mode, Effect effect) {   
         //Desactivamos el culling
-        dBase.GraphicsDevice.RenderState.CullMode = CullMode.None;
+        dBase.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
         
         //Parametros de draw
         foreach (ModelMesh mesh in oceano.Meshes) {
@@ -57,23 +57,14 @@ public class cWaterTipeA : cMovable3D {
             //Color
             fxOceano.Parameters["waterColor"].SetValue(new Vector4(0.25f, 0.35f, 0.65f, 1));
             
-            //Indices
-            dBase.GraphicsDevice.Indices = mesh.IndexBuffer;
-
-            // The effect must be begun before a pass is begun, and each Begin is closed by its End
-            // for every mesh and part.
-            fxOceano.Begin();
             foreach (ModelMeshPart mp in mesh.MeshParts) {
                 //Pintado de la malla
-                fxOceano.CurrentTechnique.Passes[0].Begin();
+                fxOceano.CurrentTechnique.Passes[0].Apply();
 
-                dBase.GraphicsDevice.VertexDeclaration = mp.VertexDeclaration;
-                dBase.GraphicsDevice.Vertices[0].SetSource(mesh.VertexBuffer, mp.StreamOffset, mp.VertexStride);
-                dBase.GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, mp.BaseVertex, 0, mp.NumVertices, mp.StartIndex, mp.PrimitiveCount);
-
-                fxOceano.CurrentTechnique.Passes[0].End();
+                dBase.GraphicsDevice.Indices = mp.IndexBuffer;
+                dBase.GraphicsDevice.SetVertexBuffer(mp.VertexBuffer);
+                dBase.GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, mp.VertexOffset, 0, mp.NumVertices, mp.StartIndex, mp.PrimitiveCount);
             }
-            fxOceano.End();
         }
     }
 }

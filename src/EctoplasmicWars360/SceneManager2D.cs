@@ -114,7 +114,7 @@ namespace EctoplasmicWars360
                 for (int i = 0; i < movable2DList.Count; i++)
                 {
                     if (movable2DList[i].Alpha)
-                        dBase.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+                        dBase.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                     else
                         dBase.SpriteBatch.Begin();
                     
@@ -126,7 +126,7 @@ namespace EctoplasmicWars360
             }
             else
             {
-                dBase.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+                dBase.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 for (int i = 0; i < movable2DList.Count; i++)
                     movable2DList[i].Draw(cGenericMovable.cDrawMode.normal, null);
                 dBase.SpriteBatch.End();

@@ -218,9 +218,8 @@ namespace EctoplasmicWars360
         private void CleanBufferAndPrepare()
         {
             dBase.GraphicsDevice.Clear(Color.Black);                
-            dBase.GraphicsDevice.RenderState.AlphaBlendEnable = false;
-            dBase.GraphicsDevice.RenderState.AlphaTestEnable = false;
-            dBase.GraphicsDevice.RenderState.DepthBufferEnable = true;
+            dBase.GraphicsDevice.BlendState = BlendState.Opaque;
+            dBase.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
         }
 
         public void PrepareForDraw()

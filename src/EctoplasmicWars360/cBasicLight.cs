@@ -28,7 +28,7 @@ namespace EctoplasmicWars360
             pp = dBase.GraphicsDevice.PresentationParameters;
 
             depthRenderTarget = new RenderTarget2D(dBase.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight,
-              1, pp.BackBufferFormat, pp.MultiSampleType, pp.MultiSampleQuality);
+              false, pp.BackBufferFormat, pp.DepthStencilFormat, pp.MultiSampleCount, RenderTargetUsage.DiscardContents);
 
             helperModel = dBase.ContentManager.Load<Model>(
                 "Content/recursos/mallas/" + "" + "Light");
@@ -42,7 +42,7 @@ namespace EctoplasmicWars360
 
         public override void GetDepthMap()
         {
-            dBase.GraphicsDevice.SetRenderTarget(0, depthRenderTarget);
+            dBase.GraphicsDevice.SetRenderTarget(depthRenderTarget);
             dBase.GraphicsDevice.Clear(Color.White);// renderTarget backgroundcolor (Blanco por el maxdepth) (Los blancos no reciben luz)
 
             depth.Parameters["View"].SetValue(LightView);
@@ -56,14 +56,14 @@ namespace EctoplasmicWars360
                     dBase.SceneManager3D.GetMovable(i).Draw(cGenericMovable.cDrawMode.depthmap, depth);
             }
 
-            dBase.GraphicsDevice.SetRenderTarget(0, null);
+            dBase.GraphicsDevice.SetRenderTarget(null);
             dBase.GraphicsDevice.Clear(ClearOptions.Target | ClearOptions.Target | ClearOptions.DepthBuffer, Color.CornflowerBlue, 1.0f, 0);
 
             shadowMap.Parameters["View"].SetValue(dBase.SceneManager3D.ActualCamera.View);
             shadowMap.Parameters["Projection"].SetValue(dBase.SceneManager3D.ActualCamera.Projection);
             shadowMap.Parameters["LightView"].SetValue(LightView);
             shadowMap.Parameters["LightProjection"].SetValue(LightProject);
-            shadowMap.Parameters["ShadowMap"].SetValue(depthRenderTarget.GetTexture());
+            shadowMap.Parameters["ShadowMap"].SetValue(depthRenderTarget);
             shadowMap.Parameters["xLightPos"].SetValue(new Vector4(Position.X, Position.Y, Position.Z, 0));
             shadowMap.Parameters["xLightPower"].SetValue(LightPower);
             shadowMap.Parameters["MaxDepth"].SetValue(MaxDeph);

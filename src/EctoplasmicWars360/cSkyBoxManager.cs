@@ -121,7 +121,7 @@ namespace EctoplasmicWars360
             cubeVertices[34] = new VertexPositionNormalTexture(topRightFront, negXVector, topLeftCorner);
             cubeVertices[35] = new VertexPositionNormalTexture(bottomRightBack, negXVector, bottomRightCorner);
 
-            vertexBuffer = new VertexBuffer(device, VertexPositionNormalTexture.SizeInBytes * cubeVertices.Length, BufferUsage.None);
+            vertexBuffer = new VertexBuffer(device, VertexPositionNormalTexture.VertexDeclaration, cubeVertices.Length, BufferUsage.None);
             vertexBuffer.SetData(cubeVertices);
         }
 
@@ -129,23 +129,16 @@ namespace EctoplasmicWars360
         {
             if (active)
             {
-                device.VertexDeclaration = new VertexDeclaration(device, VertexPositionNormalTexture.VertexElements);
-
                 effect.CurrentTechnique = effect.Techniques["RenderScene"];
                 effect.Parameters["WorldViewProjection"].SetValue(
                     Matrix.CreateTranslation(pos) * viewProj);
                 effect.Parameters["textureDiffuse"].SetValue(texture);
-                effect.Begin();
-
                 foreach (EffectPass pass in effect.CurrentTechnique.Passes)
                 {
-                    pass.Begin();
-                    device.Vertices[0].SetSource(vertexBuffer, 0, VertexPositionNormalTexture.SizeInBytes);
+                    pass.Apply();
+                    device.SetVertexBuffer(vertexBuffer);
                     device.DrawPrimitives(PrimitiveType.TriangleList, 0, 12);
-                    pass.End();
                 }
-
-                effect.End();
             }
         }
         

@@ -29,7 +29,7 @@ namespace Xclna.Xna.Animation
                 {
                     // One clone per part, added mesh by mesh and then part by part in model order,
                     // so positions in the list follow that same order.
-                    effects.Add(part.Effect.Clone(part.Effect.GraphicsDevice));
+                    effects.Add(part.Effect.Clone());
                 }
             }
             return effects;

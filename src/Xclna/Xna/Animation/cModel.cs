@@ -3,7 +3,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Xclna.Xna.Animation;
-using Xclna.Xna.Animation.Rendering;
 
 
 namespace Xclna.Xna.Animation
