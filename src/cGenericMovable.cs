@@ -28,6 +28,21 @@ public class animLimits
     }
 }
 
+/// <summary>
+/// Two integer values, the first and last frame of an animation, set together by the constructor.
+/// </summary>
+public class animLimits2D
+{
+    public int X;
+    public int Y;
+
+    public animLimits2D(int x, int y)
+    {
+        X = x;
+        Y = y;
+    }
+}
+
 public class cGenericMovable
 {
     /// <summary>
