@@ -188,12 +188,14 @@ public class cBasics
             case cControlSkemaType.eskemaPad4: return GetSkemaPad4State(ind, ref value);
             case cControlSkemaType.eskemaAll:
                 {
-                    float val1 = 0, val2 = 0, val3 = 0, val4 = 0;
+                    float val0 = 0, val1 = 0, val2 = 0, val3 = 0, val4 = 0;
 
                     bool succes = GetSkemaPad1State(ind, ref val1) || GetSkemaPad2State(ind, ref val2) || GetSkemaPad3State(ind, ref val3) || GetSkemaPad4State(ind, ref val4);
+                    succes = getSkemaKeyBoardResults(ind, ref val0) || succes;
 
                     value = 0;
-                    if (val1 != 0) value = val1;
+                    if (val0 != 0) value = val0;
+                    else if (val1 != 0) value = val1;
                     else if (val2 != 0) value = val2;
                     else if (val3 != 0) value = val3;
                     else if (val4 != 0) value = val4;

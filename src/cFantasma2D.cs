@@ -483,7 +483,7 @@ class cFantasma2D : cAnimation2D
             splineMovimiento.Clear();
             splineMovimiento.AddPoint( new Vector3( Position2D.X, Position2D.Y, 0 ), false );
 
-            if( objetoTarget != null && dBase.Basics.InRadius2D( objetoTarget.Position2D, position2D, 800.0f ) )
+            if( objetoTarget != null && dBase.Basics.InRadius2D( objetoTarget.Position2D, Position2D, 800.0f ) )
             {
                 splineMovimiento.AddPoint( new Vector3( objetoTarget.Position2D.X, objetoTarget.Position2D.Y, 0 ), true );
                 velocidadMovimiento = 4.0f * dBase.Randomizer.GetRandomFloat( 0.03f, 0.1f );
@@ -516,12 +516,12 @@ class cFantasma2D : cAnimation2D
             splineMovimiento.AddPoint( new Vector3( Position2D.X, Position2D.Y, 0 ), false );
 
             // Target delante
-            if( objetoTarget != null && dBase.Basics.InRadius2D( objetoTarget.Position2D, position2D, 200.0f ) )
+            if( objetoTarget != null && dBase.Basics.InRadius2D( objetoTarget.Position2D, Position2D, 200.0f ) )
             {
                 Console.WriteLine( "huyendo" );
-                Vector2 direccionAHuir = position2D - objetoTarget.Position2D;
+                Vector2 direccionAHuir = Position2D - objetoTarget.Position2D;
                 direccionAHuir.Normalize();
-                direccionAHuir = position2D + direccionAHuir * 1000.0f;
+                direccionAHuir = Position2D + direccionAHuir * 1000.0f;
                 splineMovimiento.AddPoint( new Vector3( direccionAHuir.X, direccionAHuir.Y, 0 ), true );
                 velocidadMovimiento = 9.0f * dBase.Randomizer.GetRandomFloat( 0.03f, 0.1f );
             }
@@ -621,7 +621,7 @@ class cFantasma2D : cAnimation2D
                         if( objetoTarget.TemporizadorEntreCambios.GetZero() )
                         {
                             objetoTarget.TemporizadorEntreCambios.ActualTime = 1.0f;
-                            objetoTarget.ActivarRebote( Vector2.Normalize( objetoTarget.Position2D - position2D ) );
+                            objetoTarget.ActivarRebote( Vector2.Normalize( objetoTarget.Position2D - Position2D ) );
                             objetoTarget.PorcentajeVida -= 15.0f;
                         }
                     }
@@ -641,7 +641,7 @@ class cFantasma2D : cAnimation2D
                         if( objetoTarget.TemporizadorEntreCambios.GetZero() && dBase.Basics.InRadius2D( objetoTarget.Position2D, Position2D, Scale.X / 2.0f + 50 ) )
                         {
                             objetoTarget.TemporizadorEntreCambios.ActualTime = 1.0f;
-                            objetoTarget.ActivarRebote( Vector2.Normalize( objetoTarget.Position2D - position2D ) );
+                            objetoTarget.ActivarRebote( Vector2.Normalize( objetoTarget.Position2D - Position2D ) );
                             objetoTarget.PorcentajeVida -= 20.0f;
                         }
                     }
@@ -657,7 +657,7 @@ class cFantasma2D : cAnimation2D
                         if( objetoTarget.TemporizadorEntreCambios.GetZero() )
                         {
                             objetoTarget.TemporizadorEntreCambios.ActualTime = 1.0f;
-                            objetoTarget.ActivarRebote( Vector2.Normalize( objetoTarget.Position2D - position2D ) );
+                            objetoTarget.ActivarRebote( Vector2.Normalize( objetoTarget.Position2D - Position2D ) );
                             objetoTarget.PorcentajeVida -= 10.0f;
                         }
                     }
@@ -673,7 +673,7 @@ class cFantasma2D : cAnimation2D
                         if( objetoTarget.TemporizadorEntreCambios.GetZero() )
                         {
                             objetoTarget.TemporizadorEntreCambios.ActualTime = 1.0f;
-                            objetoTarget.ActivarRebote( Vector2.Normalize( objetoTarget.Position2D - position2D ) );
+                            objetoTarget.ActivarRebote( Vector2.Normalize( objetoTarget.Position2D - Position2D ) );
                             objetoTarget.PorcentajeVida -= 20.0f;
                         }
                     }
@@ -689,7 +689,7 @@ class cFantasma2D : cAnimation2D
                         if( objetoTarget.TemporizadorEntreCambios.GetZero() && ( Scale2D.X >= originalScale.X ) )
                         {
                             objetoTarget.TemporizadorEntreCambios.ActualTime = 1.0f;
-                            objetoTarget.ActivarRebote( Vector2.Normalize( objetoTarget.Position2D - position2D ) );
+                            objetoTarget.ActivarRebote( Vector2.Normalize( objetoTarget.Position2D - Position2D ) );
                             objetoTarget.PorcentajeVida -= 10.0f;
                         }
                     }
@@ -705,7 +705,7 @@ class cFantasma2D : cAnimation2D
                         if( objetoTarget.TemporizadorEntreCambios.GetZero() )
                         {
                             objetoTarget.TemporizadorEntreCambios.ActualTime = 1.0f;
-                            objetoTarget.ActivarRebote( Vector2.Normalize( objetoTarget.Position2D - position2D ) );
+                            objetoTarget.ActivarRebote( Vector2.Normalize( objetoTarget.Position2D - Position2D ) );
                             objetoTarget.PorcentajeVida -= 5.0f;
                         }
                     }
@@ -1143,7 +1143,7 @@ class cFantasma2D : cAnimation2D
         if( tipoFantasma == cTipoFantasma.inhabilitado )
         {
             Fading = 0;
-            position2D = cGenericMovable.POSICIONATOMARPORCULO2D;
+            Position2D = cGenericMovable.POSICIONATOMARPORCULO2D;
             TextureName = "invisible";
         }
 

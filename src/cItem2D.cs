@@ -194,7 +194,7 @@ class cItem2D:cAnimation2D
 	{
 		if(tipoItem == cTipoItem.nulo)
 		{
-			position2D = POSICIONATOMARPORCULO2D;
+			Position2D = POSICIONATOMARPORCULO2D;
 			TextureName = "invisible";
 		}
 	}

@@ -134,7 +134,7 @@ public class cManejadorOnomatopeyas
     //El string textureName hace referencia a la textura que queremos que tenga la onomatopeya.
     //El enumerado sonido determina el sonido que se va a pronunciar. Aunque no hayan mas variables en el juego se pueden incluir
     //mas integrando en el enumerado nuevos tipos de sonido en el orden correspondiente.
-    public void NuevaOnomatopeya(Vector2 pos, string textureName, cSonido sonidoType, int probabilidad, float tiempoMantenimiento)
+    public void NuevaOnomatopeya(Vector2 pos, string textureName, cSonido sonidoType, int probabilidad, float tiempoMantenimiento = 2)
     {
         // A position equal to cGenericMovable.POSICIONATOMARPORCULO2D is ignored entirely: there
         // is no vibration, no sound and no pop-up, and the round-robin index does not advance.

@@ -45,7 +45,7 @@ public class cOndaEnergiaTipo2 : cAnimation2D {
             BaseTextureName = textureName;
             // Uniform scale between 800 and 1600, applied to both axes.
             scaActual = dBase.Randomizer.GetRandomFloat(800 * 1, 800 * 2);
-            scale2D = new Vector2(scaActual, scaActual);
+            Scale2D = new Vector2(scaActual, scaActual);
 
             //Generacion de la rotacion de la animacion
             rotacionActual = dBase.Randomizer.GetRandomFloat(-45.0f, 45.0f) / 360.0f;
@@ -55,7 +55,7 @@ public class cOndaEnergiaTipo2 : cAnimation2D {
             velocidad = dBase.Randomizer.GetRandomFloat(0.5f, 3.0f);
             // Replaces the third animation limit (25 in the constructor) with 25 times the random
             // speed, truncated: 0.5 gives 12, 2.0 gives 50, 3.0 gives 75.
-            AnimationLimits.Z = (int)(25 * velocidad);
+            AnimationLimits = new animLimits(AnimationLimits.X, AnimationLimits.Y, (int)(25 * velocidad));
 
             //Posicionamos la animacion
             Position2D = basePosition;

@@ -31,7 +31,7 @@ public class cOnomatopeya : cFondo2D {
         }
 
     public void Reset() {
-        position2D = POSICIONATOMARPORCULO2D;
+        Position2D = POSICIONATOMARPORCULO2D;
         Fading = 0;
         splineRebote.UpdateUntilEnd(999999.0f);
     }

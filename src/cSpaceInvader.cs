@@ -49,7 +49,7 @@ public class cSpaceInvader : cFondo2D
         // spline, both starting at POSICIONATOMARPORCULO2D.
         for(int i = 0; i < 40; i++)
         {
-            fondoDisparoList.Add(new cFondo2D(dBase, mainNode, this.defaultMalla, "disparoSpaceInvader", POSICIONATOMARPORCULO2D, new Vector2(20, 20), RQG2D - 1, true));
+            fondoDisparoList.Add(new cFondo2D(dBase, mainNode, defaultMalla, "disparoSpaceInvader", POSICIONATOMARPORCULO2D, new Vector2(20, 20), RQG2D - 1, true));
             fondoDisparoList[i].Fading = 0;
 
             splineDisparoList.Add(new cSpline(dBase));

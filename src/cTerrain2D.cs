@@ -541,7 +541,7 @@ public class cTerrain2D : cFondo2D
         {
             listaNubes[i].Desactivate();
         }
-        SetTipoClima(definicionNivel.defNivel.horaDelDia, definicionNivel.defNivel.velocidad);
+        SetTipoClima(definicionNivel.defNivel.tipoClima, definicionNivel.defNivel.velocidad);
         #endregion
 
         #region ASIGNACION DE ELEMENTOS

@@ -136,6 +136,47 @@ namespace EctoplasmicWarsRedux
 
         public void processPushed()
         {
+            //KEYBOARD
+
+            for (int a = 0; a < 12; a++)
+                if (keyState.IsKeyDown(Keys.F1 + a))
+                    pushableList[(int)(cPushable.KEY_F1) + a] = true;
+
+            for (int a = 0; a < 10; a++)
+                if (keyState.IsKeyDown(Keys.D0 + a))
+                    pushableList[(int)(cPushable.KEY_0) + a] = true;
+
+            // Each letter entry is named KEY_ and its letter, whose code is that of its Keys value.
+            for (int a = (int)(cPushable.KEY_A); a <= (int)(cPushable.KEY_Z); a++)
+                if (keyState.IsKeyDown((Keys)((cPushable)a).ToString()[4]))
+                    pushableList[a] = true;
+
+            if (keyState.IsKeyDown(Keys.LeftShift))
+                pushableList[(int)(cPushable.KEY_LSHIFT)] = true;
+
+            if (keyState.IsKeyDown(Keys.RightShift))
+                pushableList[(int)(cPushable.KEY_RSHIFT)] = true;
+
+            if (keyState.IsKeyDown(Keys.Back))
+                pushableList[(int)(cPushable.KEY_BACKSPACE)] = true;
+
+            if (keyState.IsKeyDown(Keys.Enter))
+                pushableList[(int)(cPushable.KEY_ENTER)] = true;
+
+            if (keyState.IsKeyDown(Keys.Space))
+                pushableList[(int)(cPushable.KEY_SPACE)] = true;
+
+            //MOUSE
+
+            if (mouseState.LeftButton == ButtonState.Pressed)
+                pushableList[(int)(cPushable.MOUSE_LEFT)] = true;
+
+            if (mouseState.MiddleButton == ButtonState.Pressed)
+                pushableList[(int)(cPushable.MOUSE_MIDDLE)] = true;
+
+            if (mouseState.RightButton == ButtonState.Pressed)
+                pushableList[(int)(cPushable.MOUSE_RIGHT)] = true;
+
             //GAMEPAD1
 
             if (gamepadState1.ThumbSticks.Left.Y > 0)
