@@ -1,0 +1,237 @@
+/*
+ * One test a job of the game, each through the real EctoplasmicGame as Program starts it, with
+ * keys and mouse buttons given as a player gives them.
+ */
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+public class JuegoTests
+{
+    static string Logos(Juego j) { return Juego.Campo<object>(j.Logica, "estadosLogosJuego").ToString(); }
+
+    [Fact]
+    public void ArrancaConLogosHistoriaYCargaHastaElMenu()
+    {
+        using (Juego j = new Juego())
+        {
+            Assert.Equal("showLogos", j.Estado);
+            j.Hasta(() => Logos(j) == "mostrandoHistoria1" && Juego.Campo<cBasic2DObject>(j.Logica, "fondoOscuro").Fading <= 0, 20, "first story screen");
+            j.Pulsar(Keys.Back);
+            Assert.Equal("mostrandoHistoria2", Logos(j));
+            j.Frames(70);
+            j.Pulsar(Keys.Enter);
+            Assert.Equal("haciaMostrandoCargando", Logos(j));
+            j.Hasta(() => j.Estado == "mainMenu", 30, "main menu");
+            Assert.Equal("iniciar", j.Menu);
+        }
+    }
+
+    [Fact]
+    public void MenuSeMueveEntreIniciarVersusYSalirYSalirTerminaElJuego()
+    {
+        using (Juego j = new Juego())
+        {
+            j.HastaMenu();
+            List<string> vistas = new List<string>();
+            foreach (Keys k in new[] { Keys.D, Keys.D, Keys.D, Keys.A, Keys.A })
+            {
+                j.Frames(20);
+                j.Pulsar(k);
+                vistas.Add(j.Menu);
+            }
+            Assert.Equal(new[] { "versus", "salir", "iniciar", "salir", "versus" }, vistas);
+            j.Frames(20);
+            j.Pulsar(Keys.D);
+            Assert.False(j.Saliendo);
+            j.Frames(20);
+            j.Pulsar(Keys.Enter);
+            Assert.True(j.Saliendo);
+        }
+    }
+
+    [Fact]
+    public void IniciarMuestraLaExplicacionDelNivelYBackspaceEmpiezaElNivel1()
+    {
+        using (Juego j = new Juego())
+        {
+            j.HastaMenu();
+            j.Frames(20);
+            j.Pulsar(Keys.Enter);
+            j.Hasta(() => j.Estado == "levelTransition", 2, "transition");
+            j.Hasta(() => Juego.Campo<cBasic2DObject>(j.Logica, "fondoExplicacionNivel").Fading >= 1, 5, "explanation shown");
+            j.Segundos(3);
+            Assert.Equal("levelTransition", j.Estado);
+            j.Pulsar(Keys.Back);
+            j.Hasta(() => j.Estado == "updating" && j.Menu == "jugar", 3, "playing");
+            Assert.Equal(0, j.Nivel);
+            Assert.True(j.Player.ActiveChar);
+        }
+    }
+
+    [Fact]
+    public void JugarAndaAtrapaConElRayoDeSuColorYRecargaEnLaMaquina()
+    {
+        using (Juego j = new Juego())
+        {
+            j.HastaMenu();
+            j.HastaJugar();
+            cPlayer p = j.Player;
+            cAspirador aspirador = p.Aspirador;
+
+            // W walks up, out of the portal.
+            Vector2 inicio = p.Position2D;
+            Juego.Teclas(Keys.W);
+            j.Segundos(1.5f);
+            Juego.Teclas();
+            j.Frames(2);
+            Assert.True(p.Position2D.Y > inicio.Y + 150, "walked " + (p.Position2D - inicio));
+            Assert.Equal(new Vector2(0, 1), p.UltimaDireccionPersonaje);
+
+            // Level 1 has green ghosts; the ray starts red and does not take them.
+            object verde = j.Fantasma("verde");
+            Assert.True(aspirador.RayoRojo);
+            p.Position2D = Juego.Prop<Vector2>(verde, "Position2D") - new Vector2(0, 300);
+            Juego.Raton(3, true);
+            j.Frames(20);
+            Juego.Raton(3, false);
+            Assert.Equal(180, Juego.Prop<Vector2>(verde, "Scale2D").X, 1);
+
+            // One notch of the wheel back turns it green: now it holds the ghost, which shrinks,
+            // and the charge goes down.
+            Juego.Rueda(-120);
+            j.Frames(2);
+            Assert.True(aspirador.RayoVerde);
+            p.Position2D = Juego.Prop<Vector2>(verde, "Position2D") - new Vector2(0, 300);
+            Juego.Raton(3, true);
+            j.Frames(150);
+            Juego.Raton(3, false);
+            Assert.True(Juego.Prop<Vector2>(verde, "Scale2D").X <= 90, "scale " + Juego.Prop<Vector2>(verde, "Scale2D").X);
+            Assert.InRange(aspirador.CargaRayos, 40, 60);
+
+            // The shrunk ghost is stomped and scores.
+            int puntos = p.PuntosObtenidosEnJuego;
+            p.Position2D = Juego.Prop<Vector2>(verde, "Position2D");
+            j.Frames(3);
+            Assert.Equal(puntos + 5, p.PuntosObtenidosEnJuego);
+
+            // With no charge the suck ray does not fire; the ray machine still recharges it.
+            aspirador.CargaRayos = 0;
+            object otro = j.Fantasma("verde");
+            p.Position2D = Juego.Prop<Vector2>(otro, "Position2D") - new Vector2(0, 300);
+            Juego.Raton(3, true);
+            j.Frames(30);
+            Juego.Raton(3, false);
+            Assert.Equal(180, Juego.Prop<Vector2>(otro, "Scale2D").X, 1);
+            Assert.Equal(0, aspirador.CargaRayos);
+
+            cTerrain2D terreno = Juego.Campo<cTerrain2D>(j.Logica, "terreno");
+            p.Position2D = terreno.RayMachine.Position2D - new Vector2(0, 300);
+            Juego.Raton(1, true);
+            j.Frames(40);
+            Juego.Raton(1, false);
+            Assert.Equal(20, aspirador.CargaRayos, 1);
+        }
+    }
+
+    // Skips the explanation of the next level once it shows, and waits for the play.
+    static void SiguienteNivel(Juego j, int nivel)
+    {
+        j.Hasta(() => j.Estado == "levelTransition", 8, "transition to level " + (nivel + 1));
+        j.Hasta(() => Juego.Campo<cBasic2DObject>(j.Logica, "fondoExplicacionNivel").Fading >= 1, 5, "explanation");
+        Assert.Equal(nivel, j.Nivel);
+        j.Pulsar(Keys.Back);
+        j.Hasta(() => j.Estado == "updating" && j.Menu == "jugar", 5, "playing level " + (nivel + 1));
+    }
+
+    // In the portal the player cannot be hurt: W walks him out.
+    static void SalirDelPortal(Juego j)
+    {
+        Juego.Teclas(Keys.W);
+        j.Segundos(1.5f);
+        Juego.Teclas();
+    }
+
+    static void PasarConK(Juego j, int hastaNivel)
+    {
+        while (j.Nivel < hastaNivel)
+        {
+            int siguiente = j.Nivel + 1;
+            j.Pulsar(Keys.K);
+            SiguienteNivel(j, siguiente);
+        }
+    }
+
+    [Fact]
+    public void FinDeNivelPasaSinFantasmasOConKYReintentaAlPerderConVidasDesdeElNivel7()
+    {
+        using (Juego j = new Juego())
+        {
+            j.HastaMenu();
+            j.HastaJugar();
+
+            // No ghosts left passes the level.
+            foreach (object f in j.Fantasmas())
+                if (!Juego.EsTipo(f, "inhabilitado"))
+                    Juego.Llamar(f, "Matar");
+            SiguienteNivel(j, 1);
+
+            // K passes it too.
+            PasarConK(j, 2);
+
+            // Time out retries the same level, with no life lost before level 7.
+            Juego.Campo<cTimer>(j.Logica, "temporizadorPartidaRestante").ActualTime = 0.1f;
+            SiguienteNivel(j, 2);
+            Assert.Equal(3, j.Player.NumeroVidasPlayers);
+
+            // So does death (9 kills the player).
+            SalirDelPortal(j);
+            j.Pulsar(Keys.D9);
+            SiguienteNivel(j, 2);
+            Assert.Equal(3, j.Player.NumeroVidasPlayers);
+
+            // From level 7 on, dying costs a life.
+            PasarConK(j, 6);
+            SalirDelPortal(j);
+            j.Pulsar(Keys.D9);
+            SiguienteNivel(j, 6);
+            Assert.Equal(2, j.Player.NumeroVidasPlayers);
+
+            // With no lives left it is game over, and Backspace goes back to the menu.
+            j.Player.NumeroVidasPlayers = 1;
+            SalirDelPortal(j);
+            j.Pulsar(Keys.D9);
+            j.Hasta(() => j.Menu == "gameOver", 8, "game over");
+            j.Hasta(() => Juego.Campo<cBasic2DObject>(j.Logica, "fondoGameOver").Fading >= 1, 3, "game over screen");
+            j.Pulsar(Keys.Back);
+            j.Hasta(() => j.Estado == "mainMenu" && j.Menu == "iniciar", 5, "main menu");
+            Assert.Equal(0, j.Nivel);
+        }
+    }
+
+    [Fact]
+    public void PausaConBackspaceSeReanudaYEnterVuelveAlMenu()
+    {
+        using (Juego j = new Juego())
+        {
+            j.HastaMenu();
+            j.HastaJugar();
+            j.Pulsar(Keys.Back);
+            Assert.Equal("pausado", j.Menu);
+            Vector2 quieto = j.Player.Position2D;
+            Juego.Teclas(Keys.W);
+            j.Hasta(() => Juego.Campo<cBasic2DObject>(j.Logica, "fondoPause").Fading >= 1, 3, "pause screen");
+            Juego.Teclas();
+            Assert.Equal(quieto, j.Player.Position2D);
+            j.Pulsar(Keys.Back);
+            j.Hasta(() => j.Menu == "jugar", 2, "resumed");
+
+            j.Frames(30);
+            j.Pulsar(Keys.Back);
+            j.Hasta(() => Juego.Campo<cBasic2DObject>(j.Logica, "fondoPause").Fading >= 1, 3, "pause screen");
+            j.Pulsar(Keys.Enter);
+            j.Hasta(() => j.Estado == "mainMenu" && j.Menu == "iniciar", 5, "main menu");
+        }
+    }
+}
