@@ -996,7 +996,7 @@ public class cLogicaPNG
         }
 
         diferenciaFantasmas = 0;
-        numeroFantasmasVivosAntesDeUltimaLectura = 999999;
+        numeroFantasmasVivosAntesDeUltimaLectura = 0;
     }
 
     private void ResucitarTodosLosFantasmasPorSurvivor()
@@ -1023,7 +1023,7 @@ public class cLogicaPNG
         if (temporizadorCombos.GetZero() && !PlayerList.MuertoParaPuntuar())
         {
             temporizadorCombos.ActualTime = 0.5f; //tiempo entre capturas
-            diferenciaFantasmas = numeroFantasmasVivos - numeroFantasmasVivosAntesDeUltimaLectura;
+            diferenciaFantasmas = numeroFantasmasVivosAntesDeUltimaLectura - numeroFantasmasVivos;
             numeroFantasmasVivosAntesDeUltimaLectura = numeroFantasmasVivos;
 
             if (diferenciaFantasmas >= 20)
