@@ -234,4 +234,86 @@ public class JuegoTests
             j.Hasta(() => j.Estado == "mainMenu" && j.Menu == "iniciar", 5, "main menu");
         }
     }
+
+    static int Vivos(Juego j)
+    {
+        int n = 0;
+        foreach (object f in j.Fantasmas())
+            if (!Juego.EsTipo(f, "muerto") && !Juego.EsTipo(f, "inhabilitado"))
+                n++;
+        return n;
+    }
+
+    [Fact]
+    public void TiposDeNivelSupervivenciaJefeFinalYMeteoritos()
+    {
+        using (Juego j = new Juego())
+        {
+            j.HastaMenu();
+            j.HastaJugar();
+            PasarConK(j, 5);
+            cJefeFinal jefe = Juego.Campo<cJefeFinal>(j.Logica, "JefeFinal");
+            cAnimation2D platillo = Juego.Campo<cAnimation2D>(jefe, "platillo");
+
+            // Survival: the boss is nowhere; five ghosts of a kind killed at once make a combo,
+            // they come back within 15 s, and when the time runs out the level is won.
+            Assert.Equal(0, platillo.Fading);
+            Assert.False(jefe.QuedanFantasmasInterioresVivos);
+            // The player holds a force field (an item's effect) so that he outlives the level.
+            Juego.Campo<cTimer>(j.Player, "temporizadorPlayersConCampoDeFuerza").ActualTime = 60;
+            // The count of live ghosts is read every half second; the first reading of the level.
+            j.Hasta(() => Juego.Campo<int>(j.Logica, "numeroFantasmasVivosAntesDeUltimaLectura") > 0, 1, "first count");
+            int vivos = Vivos(j);
+            int muertos = 0;
+            foreach (object f in j.Fantasmas())
+                if (muertos < 5 && Juego.EsTipo(f, "kamikaze"))
+                {
+                    Juego.Llamar(f, "Matar");
+                    muertos++;
+                }
+            int puntos = j.Player.PuntosObtenidosEnJuego;
+            j.Hasta(() => Vivos(j) <= vivos - 5, 3, "five ghosts dead");
+            j.Frames(40);
+            Assert.True(j.Player.PuntosObtenidosEnJuego >= puntos + 100, "points " + puntos + " -> " + j.Player.PuntosObtenidosEnJuego);
+            cManejadorOnomatopeyas onomatopeyas = Juego.Campo<cManejadorOnomatopeyas>(j.Logica, "manejadorOnomatopeyas");
+            Assert.Contains(Juego.Campo<List<cOnomatopeya>>(onomatopeyas, "OnomatopeyaList"), o => o.TextureName.EndsWith("ombo"));
+            j.Hasta(() => Vivos(j) == 10, 15, "ghosts back");
+            Assert.Equal(5, j.Nivel);
+            j.Hasta(() => j.Estado == "levelTransition", 30, "time out of the survival level");
+            SiguienteNivel(j, 6);
+
+            // Boss: the saucer shows with its inner ghost; a wave near it takes it and ends the
+            // level.
+            Assert.Equal(1, platillo.Fading);
+            Assert.True(jefe.QuedanFantasmasInterioresVivos);
+            SalirDelPortal(j);
+            j.Player.Position2D = platillo.Position2D + new Vector2(450, 0);
+            j.Player.PorcentajePoder = 100;
+            j.Pulsar(Keys.Space);
+            Assert.False(jefe.QuedanFantasmasInterioresVivos);
+            SiguienteNivel(j, 7);
+            Assert.Equal(0, platillo.Fading);
+
+            // Meteors: one that falls by the player hurts him and kills the ghosts by it.
+            PasarConK(j, 8);
+            SalirDelPortal(j);
+            object verde = j.Fantasma("verde");
+            Juego.Poner(verde, "velocidadMovimiento", 0f);
+            Juego.Campo<cTimer>(verde, "temporizadorActualizacion").ActualTime = 1000;
+            j.Frames(2);
+            Vector2 donde = Juego.Prop<Vector2>(verde, "Position2D");
+            cAnimation2D meteorito = Juego.Campo<List<cAnimation2D>>(j.Logica, "meteoritoList")[0];
+            cSpline caida = Juego.Campo<List<cSpline>>(j.Logica, "meteoritoSplineList")[0];
+            Juego.Campo<List<float>>(j.Logica, "meteoritoVelocidadList")[0] = 1;
+            Vector2 punto = donde - new Vector2(0, 100 - meteorito.Scale2D.Y / 2);
+            caida.Clear();
+            caida.Restart();
+            caida.AddPoint2D(punto, false);
+            caida.AddPoint2D(punto, true);
+            j.Player.Position2D = donde + new Vector2(250, 0);
+            float vida = j.Player.PorcentajeVida;
+            j.Hasta(() => j.Player.PorcentajeVida <= vida - 10, 2, "player hurt by the meteor");
+            j.Hasta(() => Juego.Campo<bool>(verde, "muriendo"), 6, "ghost killed by the meteor");
+        }
+    }
 }
