@@ -15,7 +15,7 @@ using Microsoft.Xna.Framework.Input;
 // One game at a time: MonoGame has one window, and cBase keeps its textures in a static field.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
-sealed class Juego : IDisposable
+public sealed class Juego : IDisposable
 {
     const BindingFlags Todo = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 

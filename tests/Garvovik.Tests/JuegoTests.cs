@@ -3,6 +3,8 @@
  * keys and mouse buttons given as a player gives them.
  */
 using System.Collections.Generic;
+using System.Reflection;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -79,6 +81,10 @@ public class JuegoTests
             j.HastaJugar();
             cPlayer p = j.Player;
             cAspirador aspirador = p.Aspirador;
+            cTerrain2D terreno = Juego.Campo<cTerrain2D>(j.Logica, "terreno");
+            // Level 1 shows its portal and has a clear sky.
+            Assert.Equal(1, terreno.PortalPersonaje.Fading);
+            Assert.Equal(0, Nubes(j));
 
             // W walks up, out of the portal.
             Vector2 inicio = p.Position2D;
@@ -126,7 +132,6 @@ public class JuegoTests
             Assert.Equal(180, Juego.Prop<Vector2>(otro, "Scale2D").X, 1);
             Assert.Equal(0, aspirador.CargaRayos);
 
-            cTerrain2D terreno = Juego.Campo<cTerrain2D>(j.Logica, "terreno");
             p.Position2D = terreno.RayMachine.Position2D - new Vector2(0, 300);
             Juego.Raton(1, true);
             j.Frames(40);
@@ -235,6 +240,15 @@ public class JuegoTests
         }
     }
 
+    static int Nubes(Juego j)
+    {
+        int n = 0;
+        foreach (cNube nube in Juego.Campo<List<cNube>>(Juego.Campo<cTerrain2D>(j.Logica, "terreno"), "listaNubes"))
+            if (nube.Fading > 0)
+                n++;
+        return n;
+    }
+
     static int Vivos(Juego j)
     {
         int n = 0;
@@ -259,6 +273,8 @@ public class JuegoTests
             // they come back within 15 s, and when the time runs out the level is won.
             Assert.Equal(0, platillo.Fading);
             Assert.False(jefe.QuedanFantasmasInterioresVivos);
+            // Survival is the one kind whose portal is hidden.
+            Assert.Equal(0, Juego.Campo<cTerrain2D>(j.Logica, "terreno").PortalPersonaje.Fading);
             // The player holds a force field (an item's effect) so that he outlives the level.
             Juego.Campo<cTimer>(j.Player, "temporizadorPlayersConCampoDeFuerza").ActualTime = 60;
             // The count of live ghosts is read every half second; the first reading of the level.
@@ -294,8 +310,10 @@ public class JuegoTests
             SiguienteNivel(j, 7);
             Assert.Equal(0, platillo.Fading);
 
-            // Meteors: one that falls by the player hurts him and kills the ghosts by it.
+            // Meteors, under some clouds: one that falls by the player hurts him and kills the
+            // ghosts by it.
             PasarConK(j, 8);
+            Assert.InRange(Nubes(j), 5, 10);
             SalirDelPortal(j);
             object verde = j.Fantasma("verde");
             Juego.Poner(verde, "velocidadMovimiento", 0f);
@@ -314,6 +332,57 @@ public class JuegoTests
             float vida = j.Player.PorcentajeVida;
             j.Hasta(() => j.Player.PorcentajeVida <= vida - 10, 2, "player hurt by the meteor");
             j.Hasta(() => Juego.Campo<bool>(verde, "muriendo"), 6, "ghost killed by the meteor");
+        }
+    }
+
+    static int Niveles(Juego j) { return Juego.Campo<List<cDefinicionNivel>>(j.Logica, "listaDefinicionesNivel").Count; }
+
+    [Fact]
+    public void DemoSinPagarTieneNueveNivelesYBannerYTrasElUltimoLaHistoriaFinalYElMenu()
+    {
+        using (Juego j = new Juego())
+        {
+            j.HastaMenu();
+            Assert.Equal(9, Niveles(j));
+            Assert.Equal(1, Juego.Campo<cBasic2DObject>(j.Logica, "fondoDemo").Fading);
+
+            j.HastaJugar();
+            PasarConK(j, 8);
+            j.Pulsar(Keys.K);
+            j.Hasta(() => j.Menu == "finalHistoria", 8, "final story");
+            j.Hasta(() => Juego.Campo<cBasic2DObject>(j.Logica, "fondoFinalHistoria").Fading >= 1, 3, "final story screen");
+            j.Pulsar(Keys.Back);
+            j.Hasta(() => j.Estado == "mainMenu" && j.Menu == "iniciar", 5, "main menu");
+        }
+    }
+
+    [Fact]
+    public void PagadoTieneLos49NivelesSinBanner()
+    {
+        // Only the tests can tell the store stand-in that the game was bought.
+        FieldInfo prueba = typeof(Guide).GetField("isTrialMode", BindingFlags.Static | BindingFlags.NonPublic);
+        prueba.SetValue(null, false);
+        try
+        {
+            using (Juego j = new Juego())
+            {
+                j.HastaMenu();
+                Assert.Equal(49, Niveles(j));
+                Assert.Equal(0, Juego.Campo<cBasic2DObject>(j.Logica, "fondoDemo").Fading);
+
+                // No level asks for more ghosts than there are, and every boss has inner ghosts.
+                foreach (cDefinicionNivel d in Juego.Campo<List<cDefinicionNivel>>(j.Logica, "listaDefinicionesNivel"))
+                {
+                    cDefFantasmas f = d.defFantasmas;
+                    Assert.True(f.numFantasmasRojos + f.numFantasmasAzules + f.numFantasmasVerdes + f.numFantasmasToxicos + f.numFantasmasGordos + f.numFantasmaskamikazes <= 45);
+                    if (d.defNivel.tipoNivel == cDefNivel.NIVEL_ELIMINAR_BOSS)
+                        Assert.InRange(d.defNivel.numFantasmasInterioresEnJefeFinal, 1, 9);
+                }
+            }
+        }
+        finally
+        {
+            prueba.SetValue(null, true);
         }
     }
 }
