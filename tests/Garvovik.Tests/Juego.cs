@@ -5,9 +5,12 @@
  * own key list and wheel value, the mouse buttons through the X server (xdotool).
  */
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
 using Garvovik;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -24,6 +27,36 @@ public sealed class Juego : IDisposable
     readonly MethodInfo eventos, update, draw;
     TimeSpan total;
     int frame;
+
+    // MonoGame takes the first thread that uses it for its UI thread, and a GL context is bound
+    // to the thread that made it: every game of the tests lives on this one thread.
+    static readonly BlockingCollection<Action> cola = new BlockingCollection<Action>();
+    static readonly Thread hilo = Hilo();
+
+    static Thread Hilo()
+    {
+        Thread t = new Thread(() => { foreach (Action a in cola.GetConsumingEnumerable()) a(); });
+        t.IsBackground = true;
+        t.Start();
+        return t;
+    }
+
+    public static void EnHilo(Action accion)
+    {
+        ExceptionDispatchInfo fallo = null;
+        using (ManualResetEventSlim hecho = new ManualResetEventSlim())
+        {
+            cola.Add(() =>
+            {
+                try { accion(); }
+                catch (Exception e) { fallo = ExceptionDispatchInfo.Capture(e); }
+                finally { hecho.Set(); }
+            });
+            hecho.Wait();
+        }
+        if (fallo != null)
+            fallo.Throw();
+    }
 
     public Juego()
     {
