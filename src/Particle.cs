@@ -11,9 +11,6 @@ public class Particle
     private Vector2 acceleration;
     private float lifetime;
     private float timeSinceStart;
-    private float scale;
-    private float rotation;
-    private float rotationSpeed;
 
     public Particle()
     {
@@ -25,9 +22,6 @@ public class Particle
         this.velocity = velocity;
         this.acceleration = acceleration;
         this.lifetime = lifetime;
-        this.scale = scale;
-        this.rotationSpeed = rotationSpeed;
-        this.rotation = 0;
         this.timeSinceStart = 0;
     }
 
@@ -35,7 +29,6 @@ public class Particle
     {
         velocity += acceleration * seconds;
         position += velocity * seconds;
-        rotation += rotationSpeed * seconds;
         timeSinceStart += seconds;
     }
 
