@@ -115,15 +115,18 @@ public class JuegoTests
                 Juego.Raton(3, false);
                 Assert.Equal(180, Juego.Prop<Vector2>(verde, "Scale2D").X, 1);
 
-                // One notch of the wheel back turns it green: now it holds the ghost, which shrinks,
-                // and the charge goes down.
+                // One notch of the wheel back turns it green: now it holds a green ghost in front,
+                // which shrinks, and the charge goes down.
                 Juego.Rueda(-120);
                 j.Frames(2);
                 Assert.True(aspirador.RayoVerde);
                 p.Position2D = Juego.Prop<Vector2>(verde, "Position2D") - new Vector2(0, 300);
                 Juego.Raton(3, true);
                 j.Frames(150);
+                verde = Juego.Campo<object>(j.Logica, "movableTargetActual");
                 Juego.Raton(3, false);
+                Assert.NotNull(verde);
+                Assert.True(Juego.EsTipo(verde, "verde"));
                 Assert.True(Juego.Prop<Vector2>(verde, "Scale2D").X <= 90, "scale " + Juego.Prop<Vector2>(verde, "Scale2D").X);
                 Assert.InRange(aspirador.CargaRayos, 40, 60);
 
