@@ -165,11 +165,13 @@ public class JuegoTests
         j.Hasta(() => j.Estado == "updating" && j.Menu == "jugar", 5, "playing level " + (nivel + 1));
     }
 
-    // In the portal the player cannot be hurt: W walks him out.
+    // In the portal the player cannot be hurt: W walks him out (a blow can hold him back).
     static void SalirDelPortal(Juego j)
     {
+        cTerrain2D terreno = Juego.Campo<cTerrain2D>(j.Logica, "terreno");
         Juego.Teclas(Keys.W);
         j.Segundos(1.5f);
+        j.Hasta(() => !j.Player.InPortal(terreno), 5, "out of the portal");
         Juego.Teclas();
     }
 
@@ -213,11 +215,12 @@ public class JuegoTests
                 SiguienteNivel(j, 2);
                 Assert.Equal(3, j.Player.NumeroVidasPlayers);
 
-                // From level 7 on, dying costs a life.
-                PasarConK(j, 6);
+                // From level 7 on, dying costs a life (on level 8: the boss of level 7 can fall to
+                // a kamikaze's blast and end that level).
+                PasarConK(j, 7);
                 SalirDelPortal(j);
                 j.Pulsar(Keys.D9);
-                SiguienteNivel(j, 6);
+                SiguienteNivel(j, 7);
                 Assert.Equal(2, j.Player.NumeroVidasPlayers);
 
                 // With no lives left it is game over, and Backspace goes back to the menu.
@@ -337,12 +340,17 @@ public class JuegoTests
                 // ghosts by it.
                 PasarConK(j, 8);
                 Assert.InRange(Nubes(j), 5, 10);
+                // The ghost is brought by the player, who stays where he walked: put elsewhere, he
+                // could stand in a wall or be knocked back to where he was.
                 SalirDelPortal(j);
                 object verde = j.Fantasma("verde");
-                Juego.Poner(verde, "velocidadMovimiento", 0f);
                 Juego.Campo<cTimer>(verde, "temporizadorActualizacion").ActualTime = 1000;
-                j.Frames(2);
-                Vector2 donde = Juego.Prop<Vector2>(verde, "Position2D");
+                Vector2 donde = j.Player.Position2D + new Vector2(250, 0);
+                cSpline vuelo = Juego.Campo<cSpline>(verde, "splineMovimiento");
+                vuelo.Clear();
+                vuelo.Restart();
+                vuelo.AddPoint2D(donde, false);
+                vuelo.AddPoint2D(donde, true);
                 cAnimation2D meteorito = Juego.Campo<List<cAnimation2D>>(j.Logica, "meteoritoList")[0];
                 cSpline caida = Juego.Campo<List<cSpline>>(j.Logica, "meteoritoSplineList")[0];
                 Juego.Campo<List<float>>(j.Logica, "meteoritoVelocidadList")[0] = 1;
@@ -351,7 +359,6 @@ public class JuegoTests
                 caida.Restart();
                 caida.AddPoint2D(punto, false);
                 caida.AddPoint2D(punto, true);
-                j.Player.Position2D = donde + new Vector2(250, 0);
                 float vida = j.Player.PorcentajeVida;
                 j.Hasta(() => j.Player.PorcentajeVida <= vida - 10, 2, "player hurt by the meteor");
                 j.Hasta(() => Juego.Campo<bool>(verde, "muriendo"), 6, "ghost killed by the meteor");
