@@ -38,6 +38,8 @@ public class Entity : cMovable3D
 	
 	private bool falloEnTextura;
 
+	private BasicEffect basicEffect; // created once, for BasicDraw
+
 	public Entity(cBase baseVariable, string path, string entName, bool dictionary)
 		: base(baseVariable, 0, entName, true)
 	{
@@ -288,7 +290,7 @@ public class Entity : cMovable3D
 			{
 				foreach (ModelMeshPart part in mesh.MeshParts)
 				{
-					part.Effect = new BasicEffect(dBase.GraphicsDevice);
+					part.Effect = basicEffect ?? (basicEffect = new BasicEffect(dBase.GraphicsDevice));
 				}
 				foreach (BasicEffect effect in mesh.Effects)
 				{
@@ -333,10 +335,10 @@ public class Entity : cMovable3D
 				foreach (ModelMeshPart part in mesh.MeshParts)
 				{
 					part.Effect = effect;
+					effect.Parameters["World"].SetValue(LocalWorld);
 					
 					if (textured)
 					{
-						effect.Parameters["World"].SetValue(LocalWorld);
 						effect.Parameters["Texture"].SetValue((Texture)texture);
 					}
 					

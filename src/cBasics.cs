@@ -190,7 +190,7 @@ public class cBasics
                 {
                     float val0 = 0, val1 = 0, val2 = 0, val3 = 0, val4 = 0;
 
-                    bool succes = GetSkemaPad1State(ind, ref val1) || GetSkemaPad2State(ind, ref val2) || GetSkemaPad3State(ind, ref val3) || GetSkemaPad4State(ind, ref val4);
+                    bool succes = GetSkemaPad1State(ind, ref val1) | GetSkemaPad2State(ind, ref val2) | GetSkemaPad3State(ind, ref val3) | GetSkemaPad4State(ind, ref val4);
                     succes = getSkemaKeyBoardResults(ind, ref val0) || succes;
 
                     value = 0;
@@ -210,14 +210,14 @@ public class cBasics
     public bool InRadius2D(Vector2 pos1, Vector2 pos2, float radius 
     )
     {
-        return pos2.X >= pos1.X - radius && pos2.X <= pos1.X + radius && pos2.Y >= pos1.Y - radius && pos2.Y <= pos1.Y + radius ;
+        return Vector2.Distance(pos1, pos2) <= radius;
     }
 
     //Sphere
     public bool InRadius(Vector3 pos1, Vector3 pos2, float radius
     )
     {
-        return pos2.X >= pos1.X - radius && pos2.X <= pos1.X + radius && pos2.Y >= pos1.Y - radius && pos2.Y <= pos1.Y + radius && pos2.Z >= pos1.Z - radius && pos2.Z <= pos1.Z + radius;
+        return Vector3.Distance(pos1, pos2) <= radius;
     }
 
     //MergeSort for the generic movable list (not used very often but it is available)

@@ -50,8 +50,8 @@ public class cCamera
 	private void InitViewport()
 	{
 		viewport = this.dBase.GraphicsDevice.Viewport;
-		viewport.MinDepth = nearPlane;
-		viewport.MaxDepth = farPlane;
+		viewport.MinDepth = 0.0f;
+		viewport.MaxDepth = 1.0f;
 		if (viewportActive)
 		{
 			this.dBase.GraphicsDevice.Viewport = viewport;
@@ -188,8 +188,8 @@ public class cCamera
 	{
 		if (viewportActive)
 		{
-			View = Matrix.Identity;
-			View *= Matrix.CreateTranslation(-position);
+			UpdateAutoTrack();
+			View = Matrix.CreateLookAt(position, lookAt, Vector3.Up);
 		}
 	}
 }

@@ -141,7 +141,7 @@ public class cCypher2D
             this.digitList[i].Scale2D = this.scale;
             // The row starts half the full width left of position, and digits sit 0.65 scale
             // widths apart; for 123 at scale X 40, digits land at -60, -34 and -8.
-            this.digitList[i].Position2D = this.position + new Vector2(-0.5f * this.stringValue.Length * this.scale.X +
+            this.digitList[i].Position2D = this.position + new Vector2(-0.5f * this.actualLength * this.scale.X +
                                                                         this.bDistance * i * this.scale.X,
                                                                         0);
             this.digitList[i].Fading = this.Fading;

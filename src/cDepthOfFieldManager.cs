@@ -183,7 +183,7 @@ public class cDepthOfFieldManager
         {
             if (active)
             {
-                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
+                spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.Opaque);
                 foreach (EffectPass pass in effect.CurrentTechnique.Passes)
                 {
                     pass.Apply();

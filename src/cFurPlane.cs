@@ -82,11 +82,11 @@ public class cFurPlane {
         // and later writes win, so higher bands overwrite lower ones; untouched pixels stay
         // transparent black.
         int numeroPixelesAmarillos = (int)(density * pixelsTotales);
-        int pixelesAmarillosLayer = numeroPixelesAmarillos / nrOfLayers;
+        int pixelesAmarillosLayer = Math.Max(1, numeroPixelesAmarillos / nrOfLayers);
         for (int i = 0; i < numeroPixelesAmarillos; i++) {
             int indexY = rnd.Next(heightFurTexture);
             int indexX = rnd.Next(widthFurTexture);
-            int number = i / pixelesAmarillosLayer;
+            int number = Math.Min(i / pixelesAmarillosLayer, nrOfLayers);
             float intensidad = (((float)number) / ((float)this.nrOfLayers));
             colors[indexY * widthFurTexture + indexX] = new Color((byte)(intensidad * 255), (byte)0, (byte)0, (byte)255);
         }

@@ -63,7 +63,7 @@ public class cGenericMovable
     protected float fading;
     protected bool alpha;
     protected bool visible;
-    protected int movableNumber;
+    protected static int movableNumber;
 
     protected string name;
 
@@ -280,14 +280,14 @@ public class cGenericMovable
 
             rotation = value;
 
-            // Each component is adjusted on its own, by snapping rather than by remainder: -0.1
-            // becomes 2π (about 6.283), and 6.4 becomes 0.
-            if (rotation.X < 0) rotation.X = PI2;
-            if (rotation.Y < 0) rotation.Y = PI2;
-            if (rotation.Z < 0) rotation.Z = PI2;
-            if (rotation.X > PI2) rotation.X = 0.0f;
-            if (rotation.Y > PI2) rotation.Y = 0.0f;
-            if (rotation.Z > PI2) rotation.Z = 0.0f;
+            // Each component is wrapped on its own by one full turn: -0.1 becomes 2π - 0.1 (about
+            // 6.183), and 6.4 becomes about 0.117.
+            if (rotation.X < 0) rotation.X += PI2;
+            if (rotation.Y < 0) rotation.Y += PI2;
+            if (rotation.Z < 0) rotation.Z += PI2;
+            if (rotation.X > PI2) rotation.X -= PI2;
+            if (rotation.Y > PI2) rotation.Y -= PI2;
+            if (rotation.Z > PI2) rotation.Z -= PI2;
 
             updateNeeded = true;
         }
@@ -295,8 +295,8 @@ public class cGenericMovable
 
     public virtual void Rotate(Vector3 rotationFactor)
     {
-        // Goes through the Rotation setter, so its snapping applies: X = 6.2 plus 0.2 gives 6.4,
-        // which is stored as 0, not 0.117.
+        // Goes through the Rotation setter, so its wrapping applies: X = 6.2 plus 0.2 gives 6.4,
+        // which is stored as about 0.117.
         Rotation += rotationFactor;
     }
 

@@ -55,7 +55,7 @@ public class cObject2D : cObject
     public override Vector2 Position2D
     {
     	get{return new Vector2(Position.X, Position.Y);}
-    	set{Position = new Vector3(value.X, value.Y, 1f);}
+    	set{Position = new Vector3(value.X, value.Y, Position.Z);}
     }
 	
 	public override Vector2 Scale2D

@@ -61,7 +61,7 @@ public class cShadowGaussianBlur
 
     public void DrawQuad(GraphicsDevice device, Texture2D texture, Effect effect)
     {
-        spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
+        spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.Opaque);
         foreach (EffectPass pass in effect.CurrentTechnique.Passes)
         {
             pass.Apply();

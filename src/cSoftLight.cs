@@ -85,7 +85,7 @@ public class cSoftLight : cLight
         shadowMap.Parameters["ShadowMap"].SetValue(depthBlurred);
         shadowMap.Parameters["farClip"].SetValue(dBase.SceneManager3D.ActualCamera.FarPlane);
 
-        shadowMap.Parameters["xLightPos"].SetValue(new Vector4(Position.X, Position.Y, Position.X, 0));
+        shadowMap.Parameters["xLightPos"].SetValue(new Vector4(Position.X, Position.Y, Position.Z, 0));
         shadowMap.Parameters["xLightPower"].SetValue(LightPower);
     }
 }

@@ -42,7 +42,7 @@ namespace EctoplasmicWars360
 
         public void setSkyTexture(string textureName)
         {
-            texture.Dispose();
+            dBase.ContentManager.UnloadAsset(texture.Name);
             texture = dBase.ContentManager.Load<TextureCube>("Content/recursos/texturas/skybox/" + textureName);
             
         }
