@@ -827,9 +827,9 @@ class cFantasma2D : cAnimation2D
 
                 // Tamaño
                 if( escalaActual.X < originalScale.X )
-                    escalaActual += new Vector2( 1, 1 ) * dBase.FSpeed / 20.0f;
+                    escalaActual = Vector2.Min( escalaActual + new Vector2( 1, 1 ) * dBase.FSpeed / 20.0f, new Vector2( originalScale.X, originalScale.Y ) );
                 else if( escalaActual.X > originalScale.X )
-                    escalaActual -= new Vector2( 1, 1 ) * dBase.FSpeed / 20.0f;
+                    escalaActual = Vector2.Max( escalaActual - new Vector2( 1, 1 ) * dBase.FSpeed / 20.0f, new Vector2( originalScale.X, originalScale.Y ) );
 
                 // Acutalizando IA
                 ActualizarTipoFantasma( objetoTarget );
@@ -1148,7 +1148,7 @@ class cFantasma2D : cAnimation2D
         }
 
         // Compruebo rango
-        if( Position2D.X > 4000 || Position2D.X < -4000 || Position2D.Y < -4000 || Position2D.Y > 4000 )
+        if( Position2D.X > 4096 || Position2D.X < -4096 || Position2D.Y < -4096 || Position2D.Y > 4096 )
         {
             Fading = 0.0f;
             Position2D = GetRandomPositionForGhost();

@@ -461,6 +461,7 @@ public class cLogicaPNG
         LoadTextureInDictionary(spriteSheetParticulas2, "marcaExplosion_1", new animLimits2D(-1, -1), 0, 0);
         LoadTextureInDictionary(spriteSheetParticulas2, "marcaExplosion_2", new animLimits2D(-1, -1), 0, 0);
         LoadTextureInDictionary(spriteSheetParticulas2, "marcaExplosion_3", new animLimits2D(-1, -1), 0, 0);
+        spriteSheetParticulas2.Texture.Dispose();
 
         SpriteSheet spriteSheetOnomatopeyas = dBase.ContentManager.Load<SpriteSheet>("SpriteSheet/onomatopeyas");
         LoadTextureInDictionary(spriteSheetOnomatopeyas, "onomatopeya_boing", new animLimits2D(-1, -1), 0, 0);
@@ -1562,7 +1563,6 @@ public class cLogicaPNG
                         {
                             actualDistToTarget = Math.Abs(Vector2.Distance(PlayerList.Position2D, fantasmaList[i].Position2D));
                             indexTarget = i;
-                            i = 999999;
                         }
                     }
                 }
@@ -3473,7 +3473,7 @@ public class cLogicaPNG
                             dBase.Input.GetPushed(cInput.cPushable.GAMEPAD4_A, true))
                         {
                             temporizadorLogosEnPantalla.ActualTime = tiempoLogosEnPantalla;
-                            estadosLogosJuego = cEstadosLogosJuego.haciaMostrandoCargando;
+                            estadosLogosJuego = cEstadosLogosJuego.mostrandoHistoria5;
                         }
                     }
                     break;

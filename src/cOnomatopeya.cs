@@ -50,10 +50,10 @@ public class cOnomatopeya : cFondo2D {
         splineRebote.UpdateUntilEnd(6);
 
         Scale2D = splineRebote.GetActualPoint2D().X * originalScale2D;
-        // Once the spline has ended, IncrementarFading runs every frame. Before that,
+        // While the spline runs, IncrementarFading runs every frame. Once it has ended,
         // DecrementarFading starts only after the timer reports zero, and the timer is updated
         // after that check.
-        if (splineRebote.EndState) {
+        if (!splineRebote.EndState) {
             IncrementarFading(2.0f);        
         }else{
             if (temporizadorMantenimiento.GetZero()) {

@@ -197,7 +197,7 @@ public class cPlayer : cAnimation2D
         sonido_protagonistaAgotado = new cSound(dBase, "sonido_protagonistaAgotado");
         sonido_protagonistaAPuntoDeMorir = new cSound(dBase, "sonido_protagonistaAPuntoDeMorir");
         sonido_protagonistaDolorido1 = new cSound(dBase, "sonido_protagonistaDolorido1");
-        sonido_protagonistaDolorido2 = new cSound(dBase, "sonido_protagonistaDolorido1");
+        sonido_protagonistaDolorido2 = new cSound(dBase, "sonido_protagonistaDolorido2");
         sonido_protagonistaGolpeando = new cSound(dBase, "sonido_protagonistaDolorido2");
         sonido_protagonistaMuerte_1 = new cSound(dBase, "sonido_protagonistaMuerte_1");
         sonido_protagonistaMuerte_2 = new cSound(dBase, "sonido_protagonistaMuerte_2");
@@ -548,11 +548,11 @@ public class cPlayer : cAnimation2D
             {
                 if (reboteEnBaseAEscenario && !reboteForzadoPorColisionManual && rebotePorMascaraDeColorHaciaCentro)
                 {
-                    direccionReboteActual = Vector2.Normalize(Position2D - new Vector2(1024 / 2, 768 / 2));
+                    direccionReboteActual = Vector2.Normalize(Position2D - new Vector2(1024 / 2, -768 / 2));
                 }
                 else
                 {
-                    direccionReboteActual = direccionPersonaje;
+                    direccionReboteActual = ultimaDireccionPersonaje;
                 }
                 ActivarRebote(direccionReboteActual);
                 return;
@@ -849,6 +849,11 @@ public class cPlayer : cAnimation2D
             direccionPersonaje += new Vector2(1, 0);
         }
 
+        if (direccionPersonaje.X != 0 || (direccionPersonaje.Y != 0))
+        {
+            Move();
+        }
+
         offsetAspirador = new Vector2(100, 100);
         if (!corre || !seMueve)
         {
@@ -857,11 +862,6 @@ public class cPlayer : cAnimation2D
         if (direccionPersonaje.X != 0 && direccionPersonaje.Y != 0)
         {
             offsetAspirador = new Vector2(0, 0);
-        }
-
-        if (direccionPersonaje.X != 0 || (direccionPersonaje.Y != 0))
-        {
-            Move();
         }
 
         #region GESTIONAR DISPARO
@@ -1038,7 +1038,7 @@ public class cPlayer : cAnimation2D
                 }
                 else
                 {
-                    sonido_protagonistaDolorido2.Play();
+                    sonido_protagonistaSiendoGolpeado_2.Play();
                 }
             }
 

@@ -119,6 +119,7 @@ public class cSpaceInvader : cFondo2D
     public void Reset()
     {
         this.temporizadorDandoPorCulo.ActualTime = 0;
+        activado = false;
     }
 
     public void RecalcularSplinePorculera(cMovable3D target, bool pirarse)

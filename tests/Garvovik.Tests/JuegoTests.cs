@@ -2,6 +2,7 @@
  * One test a job of the game, each through the real EctoplasmicGame as Program starts it, with
  * keys and mouse buttons given as a player gives them.
  */
+using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Microsoft.Xna.Framework.GamerServices;
@@ -24,6 +25,13 @@ public class JuegoTests
                 j.Hasta(() => Logos(j) == "mostrandoHistoria1" && Juego.Campo<cBasic2DObject>(j.Logica, "fondoOscuro").Fading <= 0, 20, "first story screen");
                 j.Pulsar(Keys.Back);
                 Assert.Equal("mostrandoHistoria2", Logos(j));
+                // Backspace goes on through all six screens, each once the one before has faded.
+                for (int pantalla = 3; pantalla <= 6; pantalla++)
+                {
+                    j.Frames(70);
+                    j.Pulsar(Keys.Back);
+                    Assert.Equal("mostrandoHistoria" + pantalla, Logos(j));
+                }
                 j.Frames(70);
                 j.Pulsar(Keys.Enter);
                 Assert.Equal("haciaMostrandoCargando", Logos(j));
@@ -151,6 +159,50 @@ public class JuegoTests
                 j.Frames(40);
                 Juego.Raton(1, false);
                 Assert.Equal(20, aspirador.CargaRayos, 1);
+
+
+                // On the red of the collision mask he bounces towards the middle of the terrain,
+                // which is at Y -384: from Y 0 he goes down. (Meanwhile no ghost can knock him.)
+                p.TemporizadorEntreCambios.ActualTime = 100;
+                Color[,] mascara = terreno.MascaraColisionArray;
+                Color[,] copia = (Color[,])mascara.Clone();
+                for (int x = 0; x < mascara.GetLength(0); x++)
+                    for (int y = 0; y < mascara.GetLength(1); y++)
+                        mascara[x, y] = new Color(255, 0, 0);
+                p.Position2D = new Vector2(1512, 0);
+                j.Frames(20);
+                Array.Copy(copia, mascara, copia.Length);
+                Assert.True(p.Position2D.Y < 0, "bounced to " + p.Position2D);
+
+                // Standing still in the ray machine's base, he is pushed back against the way he
+                // last walked (up).
+                p.Position2D = terreno.RayMachine.Position2D;
+                j.Frames(20);
+                Assert.True(p.Position2D.Y < terreno.RayMachine.Position2D.Y, "pushed to " + p.Position2D);
+                p.TemporizadorEntreCambios.ActualTime = 0;
+
+                // Level 3 has blue ghosts. One held for a while by the blue ray (one notch of the
+                // wheel on from red, the player away from the portal, where he cannot shoot) grows
+                // by half; let go, it shrinks back to its own size, and then hurts the player who
+                // walks into it.
+                PasarConK(j, 2);
+                SalirDelPortal(j);
+                Juego.Rueda(0);
+                j.Frames(2);
+                Assert.True(aspirador.RayoAzul);
+                object azul = j.Fantasmas().Find(f => Juego.EsTipo(f, "azul") &&
+                    Vector2.Distance(Juego.Prop<Vector2>(f, "Position2D") - new Vector2(0, 300), terreno.PortalPersonaje.Position2D) > 600);
+                p.Position2D = Juego.Prop<Vector2>(azul, "Position2D") - new Vector2(0, 300);
+                Juego.Raton(3, true);
+                j.Frames(130);
+                azul = Juego.Campo<object>(j.Logica, "movableTargetActual");
+                Juego.Raton(3, false);
+                Assert.True(Juego.Prop<Vector2>(azul, "Scale2D").X > 270, "scale " + Juego.Prop<Vector2>(azul, "Scale2D").X);
+                j.Frames(160);
+                Assert.Equal(180f, Juego.Prop<Vector2>(azul, "Scale2D").X);
+                float vida = p.PorcentajeVida;
+                p.Position2D = Juego.Prop<Vector2>(azul, "Position2D") + new Vector2(0, 40);
+                j.Hasta(() => p.PorcentajeVida < vida, 1, "hurt by the blue ghost");
             }
         });
     }
