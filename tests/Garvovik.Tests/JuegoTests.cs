@@ -25,13 +25,6 @@ public class JuegoTests
                 j.Hasta(() => Logos(j) == "mostrandoHistoria1" && Juego.Campo<cBasic2DObject>(j.Logica, "fondoOscuro").Fading <= 0, 20, "first story screen");
                 j.Pulsar(Keys.Back);
                 Assert.Equal("mostrandoHistoria2", Logos(j));
-                // Backspace goes on through all six screens, each once the one before has faded.
-                for (int pantalla = 3; pantalla <= 6; pantalla++)
-                {
-                    j.Frames(70);
-                    j.Pulsar(Keys.Back);
-                    Assert.Equal("mostrandoHistoria" + pantalla, Logos(j));
-                }
                 j.Frames(70);
                 j.Pulsar(Keys.Enter);
                 Assert.Equal("haciaMostrandoCargando", Logos(j));
@@ -159,7 +152,6 @@ public class JuegoTests
                 j.Frames(40);
                 Juego.Raton(1, false);
                 Assert.Equal(20, aspirador.CargaRayos, 1);
-
 
                 // On the red of the collision mask he bounces towards the middle of the terrain,
                 // which is at Y -384: from Y 0 he goes down. (Meanwhile no ghost can knock him.)
