@@ -8,14 +8,6 @@
 /// <summary>Creamos la primera definición de nivel, que será de tipo descriptivo.</summary>
 public class cDefinicionNivel
 {
-    /// <summary>Tipos de nivel que cTerrain2D distingue al colocar el portal.</summary>
-    public const int INVASION = 0;
-    public const int MATCH = 1;
-    public const int BONUS = 2;
-    public const int PLANER = 3;
-    public const int PLANER_PRO = 4;
-    public const int VS = 5;
-
     /// <summary>
     /// The fields are public and mutable, and the constructor stores the references it receives, so
     /// every holder of this object or its parts sees and can change the same level data.

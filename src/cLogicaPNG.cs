@@ -1618,7 +1618,7 @@ public class cLogicaPNG
         }
         if (recolocarlosSiCorresponde)
         {
-            if (listaDefinicionesNivel[nivelJuego].defNivel.tipoNivel == 3)
+            if (listaDefinicionesNivel[nivelJuego].defNivel.tipoNivel == cDefNivel.NIVEL_METEORITOS)
             {
                 meteoritosActivados = true;
             }
@@ -2530,22 +2530,22 @@ public class cLogicaPNG
         {
             switch (listaDefinicionesNivel[nivelJuego].defNivel.tipoNivel)
             {
-                case 0:             // Conseguir elementos       Conseguir todos los fantasmas y si se queda solo aparece un elemento porque nunca encuentra los felementos en el nivel
+                case cDefNivel.NIVEL_NORMAL: // Conseguir elementos       Conseguir todos los fantasmas y si se queda solo aparece un elemento porque nunca encuentra los felementos en el nivel
                     GestionarNivelNormal();
                     break;
-                case 1:             // Supervivencia    
+                case cDefNivel.NIVEL_SURVIVOR: // Supervivencia    
                     GestionarNivelSurvivor();
                     break;
-                case 5:             // Carrera  
+                case cDefNivel.NIVEL_CARRERA: // Carrera  
                     GestionarNivelCarrera();
                     break;
-                case 2:             // Defender la zona 
+                case cDefNivel.NIVEL_DEFENDER_ZONA: // Defender la zona 
                     GestionarNivelDefenderZona();
                     break;
-                case 4:             // Eliminar al JefeFinal
+                case cDefNivel.NIVEL_ELIMINAR_BOSS: // Eliminar al JefeFinal
                     GestionarNivelEliminarBoss();
                     break;
-                case 3:             // Metoros
+                case cDefNivel.NIVEL_METEORITOS: // Metoros
                     GestionarNivelMeteoritos(); 
                     break;
             }     
@@ -3090,22 +3090,22 @@ public class cLogicaPNG
 
             switch (listaDefinicionesNivel[nivelJuego].defNivel.tipoNivel)
             {
-                case 0:             // Conseguir elementos       Conseguir todos los fantasmas y si se queda solo aparece un elemento porque nunca encuentra los felementos en el nivel
+                case cDefNivel.NIVEL_NORMAL: // Conseguir elementos       Conseguir todos los fantasmas y si se queda solo aparece un elemento porque nunca encuentra los felementos en el nivel
                     fondoPortalPersonajes.Fading = fadingHud;
                     break;
-                case 1:             // Supervivencia    
+                case cDefNivel.NIVEL_SURVIVOR: // Supervivencia    
                     fondoPortalPersonajes.Fading = 0;
                     break;
-                case 5:             // Carrera  
+                case cDefNivel.NIVEL_CARRERA: // Carrera  
                     fondoPortalPersonajes.Fading = fadingHud;
                     break;
-                case 2:             // Defender la zona 
+                case cDefNivel.NIVEL_DEFENDER_ZONA: // Defender la zona 
                     fondoPortalPersonajes.Fading = fadingHud;
                     break;
-                case 4:             // Eliminar al JefeFinal
+                case cDefNivel.NIVEL_ELIMINAR_BOSS: // Eliminar al JefeFinal
                     fondoPortalPersonajes.Fading = fadingHud;
                     break;
-                case 3:             // Metoros
+                case cDefNivel.NIVEL_METEORITOS: // Metoros
                     fondoPortalPersonajes.Fading = fadingHud;
                     break;
             }  

@@ -591,27 +591,27 @@ public class cTerrain2D : cFondo2D
         #region PORTAL
         switch (definicionNivel.defNivel.tipoNivel)
         {
-            case cDefinicionNivel.INVASION:
+            case cDefNivel.NIVEL_NORMAL:
                 fondoPortal.Fading = 1;
                 break;
 
-            case cDefinicionNivel.MATCH:
+            case cDefNivel.NIVEL_SURVIVOR:
                 fondoPortal.Fading = 0;
                 break;
 
-            case cDefinicionNivel.BONUS:
+            case cDefNivel.NIVEL_DEFENDER_ZONA:
                 fondoPortal.Fading = 1;
                 break;
 
-            case cDefinicionNivel.PLANER:
+            case cDefNivel.NIVEL_METEORITOS:
                 fondoPortal.Fading = 1;
                 break;
 
-            case cDefinicionNivel.PLANER_PRO:
+            case cDefNivel.NIVEL_ELIMINAR_BOSS:
                 fondoPortal.Fading = 1;
                 break;
 
-            case cDefinicionNivel.VS:
+            case cDefNivel.NIVEL_CARRERA:
                 fondoPortal.Fading = 1;
                 break;
         }
