@@ -256,7 +256,7 @@ public class cLogicaPNG
         dBase = baseVariable;
         dBase.SceneManager3D.Force2DDrawingMode = true;
         dBase.ManualAspectRatioActive = true;
-        dBase.ManualAspectRatioValue = 1.7777778f;
+        dBase.ManualAspectRatioValue = cCamera.AR_16_9;
         dMainNode = dBase.SceneManager3D.RootNode;
 
         FPSCounter = new cFPSCounterManager(dBase, "FPSCounter");
@@ -1108,7 +1108,7 @@ public class cLogicaPNG
             new Vector3(2000, -384, 0) + new Vector3(0, -90, 200),
             new Vector3(2000, -384, 0),
             true,
-            "cameraPlayer" + 1.ToString());
+            "cameraPlayer1");
 
         splineCameraPosition = new cSpline(dBase);
         splineCameraOffset = new cSpline(dBase);
