@@ -36,7 +36,7 @@ class cFantasma2D : cAnimation2D
     bool moviendose = true;
 
     // Player
-    private cPlayer                 PlayerList;
+    private cPlayer                 player;
     
     // Manejadores
     cManejadorOndasEnergia          manejadorOndasEnergia;
@@ -100,11 +100,11 @@ class cFantasma2D : cAnimation2D
     // FUNCIONES //
 
     // Constructora
-    public cFantasma2D( cBase baseVariable, SceneNode mainNode, cPlayer PlayerList, cManejadorOndasEnergia manejadorOndasEnergia, cManejadorOnomatopeyas manejadorOnomatopeyas, cManejadorNubesToxicas manejadorNubesToxicas, Vector2 sca, bool dictionary )
+    public cFantasma2D( cBase baseVariable, SceneNode mainNode, cPlayer player, cManejadorOndasEnergia manejadorOndasEnergia, cManejadorOnomatopeyas manejadorOnomatopeyas, cManejadorNubesToxicas manejadorNubesToxicas, Vector2 sca, bool dictionary )
         : base( baseVariable, mainNode, "Otras/planoNormal", "FantasmaAzul_HaciaAbajo", new animLimits( 0, 0, 0 ), cGenericMovable.POSICIONATOMARPORCULO2D, sca, 1, dictionary )
     {
         // Player
-        this.PlayerList = PlayerList;
+        this.player = player;
 
         // Datos basicos
         DictIndex = 2;
@@ -252,8 +252,8 @@ class cFantasma2D : cAnimation2D
                     manejadorOndasEnergia.NuevaOndaEnergia( Position2D, "explosionNuclear" );
                     explosionado = true;
 
-                    mostrarPuntos = !PlayerList.MuertoParaPuntuar();
-                    PlayerList.PuntosObtenidosEnJuego++;
+                    mostrarPuntos = !player.MuertoParaPuntuar();
+                    player.PuntosObtenidosEnJuego++;
                     if( mostrarPuntos )
                         manejadorOnomatopeyas.NuevaOnomatopeya( Position2D, "1_punto", cManejadorOnomatopeyas.cSonido.s_1Puntos, 100 );
 
@@ -263,8 +263,8 @@ class cFantasma2D : cAnimation2D
 
                     AnimationLimits = animacionMuriendoRojo;
 
-                    mostrarPuntos = !PlayerList.MuertoParaPuntuar();
-                    PlayerList.PuntosObtenidosEnJuego+=10;
+                    mostrarPuntos = !player.MuertoParaPuntuar();
+                    player.PuntosObtenidosEnJuego+=10;
                     if( mostrarPuntos )
                         manejadorOnomatopeyas.NuevaOnomatopeya( Position2D, "10_puntos", cManejadorOnomatopeyas.cSonido.s_10Puntos, 100 );
 
@@ -275,8 +275,8 @@ class cFantasma2D : cAnimation2D
                     AnimationLimits = animacionMuriendoVerde;
                     Scale2D = new Vector2( originalScale.X, originalScale.Y );
 
-                    mostrarPuntos = !PlayerList.MuertoParaPuntuar();
-                    PlayerList.PuntosObtenidosEnJuego+=5;
+                    mostrarPuntos = !player.MuertoParaPuntuar();
+                    player.PuntosObtenidosEnJuego+=5;
                     if( mostrarPuntos )
                         manejadorOnomatopeyas.NuevaOnomatopeya( Position2D, "5_puntos", cManejadorOnomatopeyas.cSonido.s_5Puntos, 100 );
 
@@ -288,8 +288,8 @@ class cFantasma2D : cAnimation2D
                     manejadorOndasEnergia.NuevaOndaEnergia( Position2D, "explosionNuclear" );
                     explosionado = true;
 
-                    mostrarPuntos = !PlayerList.MuertoParaPuntuar();
-                    PlayerList.PuntosObtenidosEnJuego+=20;
+                    mostrarPuntos = !player.MuertoParaPuntuar();
+                    player.PuntosObtenidosEnJuego+=20;
                     if( mostrarPuntos )
                         manejadorOnomatopeyas.NuevaOnomatopeya( Position2D, "20_puntos", cManejadorOnomatopeyas.cSonido.s_20Puntos, 100 );
 
@@ -302,8 +302,8 @@ class cFantasma2D : cAnimation2D
                     manejadorOndasEnergia.NuevaOndaEnergia( Position2D, "explosionNuclear" );
                     explosionado = true;                    
 
-                    mostrarPuntos = !PlayerList.MuertoParaPuntuar();
-                    PlayerList.PuntosObtenidosEnJuego+=25;
+                    mostrarPuntos = !player.MuertoParaPuntuar();
+                    player.PuntosObtenidosEnJuego+=25;
                     if( mostrarPuntos )
                         manejadorOnomatopeyas.NuevaOnomatopeya( Position2D, "25_puntos", cManejadorOnomatopeyas.cSonido.s_25Puntos, 100 );
 
@@ -315,8 +315,8 @@ class cFantasma2D : cAnimation2D
                     manejadorOnomatopeyas.NuevaOnomatopeya( Position2D, "bang", cManejadorOnomatopeyas.cSonido.s_onomatopeyaGenerico, 100 );
                     manejadorNubesToxicas.NuevaNubeToxica( Position2D );                    
 
-                    mostrarPuntos = !PlayerList.MuertoParaPuntuar();
-                    PlayerList.PuntosObtenidosEnJuego+=15;
+                    mostrarPuntos = !player.MuertoParaPuntuar();
+                    player.PuntosObtenidosEnJuego+=15;
                     if( mostrarPuntos )
                         manejadorOnomatopeyas.NuevaOnomatopeya( Position2D, "15_puntos", cManejadorOnomatopeyas.cSonido.s_15Puntos, 100 );
 

@@ -247,10 +247,10 @@ public class cHud {
 		temporizadorLuzForzada.ActualTime = 0.25f;
 	}
 
-	public void UpdateIA(cPlayer PlayerList, bool active, int puntosObtenidosEnJuego, cGenericMovable fondoRadar, cTerrain2D terreno, int numeroFantasmasVivos) {
+	public void UpdateIA(cPlayer player, bool active, int puntosObtenidosEnJuego, cGenericMovable fondoRadar, cTerrain2D terreno, int numeroFantasmasVivos) {
 		
-		marcadorNumeroVidasPlayers.SetValue(PlayerList.NumeroVidasPlayers);
-		marcadorPorcentajeVidaPlayers.SetValue((int)PlayerList.PorcentajeVida);
+		marcadorNumeroVidasPlayers.SetValue(player.NumeroVidasPlayers);
+		marcadorPorcentajeVidaPlayers.SetValue((int)player.PorcentajeVida);
 		
 		if (puntosObtenidosAMostrar > puntosObtenidosEnJuego) {
 			puntosObtenidosAMostrar = puntosObtenidosEnJuego;
@@ -262,19 +262,19 @@ public class cHud {
 		}
 		marcadorPuntosObtenidosPlayers.SetValue((int)puntosObtenidosAMostrar);
 		
-		barraPoder_relleno.Scale2D = new Vector2(80f * PlayerList.PorcentajePoder / 100f, 40f);
+		barraPoder_relleno.Scale2D = new Vector2(80f * player.PorcentajePoder / 100f, 40f);
 		barraPoder_relleno.Position2D = new Vector2(barraPoder_pila.Position2D.X - barraPoder_pila.Scale2D.X / 2f + barraPoder_relleno.Scale2D.X / 2f, -740f) + offsetHud;
 
-		barraRayo_relleno.Scale2D = new Vector2(80f * PlayerList.Aspirador.CargaRayos / 100f, 40f);
+		barraRayo_relleno.Scale2D = new Vector2(80f * player.Aspirador.CargaRayos / 100f, 40f);
 		barraRayo_relleno.Position2D = new Vector2(barraRayo_pila.Position2D.X - barraRayo_pila.Scale2D.X / 2f + barraRayo_relleno.Scale2D.X / 2f, -740f) + offsetHud;
 
-		barraVida_relleno.Scale2D = new Vector2((float)(80 * (int)PlayerList.PorcentajeVida / 100), 40f);
+		barraVida_relleno.Scale2D = new Vector2((float)(80 * (int)player.PorcentajeVida / 100), 40f);
 		barraVida_relleno.Position2D = new Vector2(barraVida_pila.Position2D.X - barraVida_pila.Scale2D.X / 2f + barraVida_relleno.Scale2D.X/2f, -740f) + offsetHud;
 
-		barraResistencia_relleno.Scale2D = new Vector2(80f * PlayerList.PorcentajeResistencia / 100f, 40f);
+		barraResistencia_relleno.Scale2D = new Vector2(80f * player.PorcentajeResistencia / 100f, 40f);
 		barraResistencia_relleno.Position2D = new Vector2(barraResistencia_pila.Position2D.X - barraResistencia_pila.Scale2D.X / 2f + barraResistencia_relleno.Scale2D.X/2f, -740f) + offsetHud;
 
-		switch (PlayerList.Aspirador.TipoRayo) {
+		switch (player.Aspirador.TipoRayo) {
 			case cAspirador.cTipoRayo.rayoAzul:
 				barraRayo_simbolo.TextureName = "guiRayo_azul";
 				barraRayo_relleno.TextureName = "hud_barraPoder_azul";
@@ -289,13 +289,13 @@ public class cHud {
 				break;
 		}
 		
-		marcadorRayoRestantePlayers.SetValue((int)PlayerList.Aspirador.CargaRayos);
+		marcadorRayoRestantePlayers.SetValue((int)player.Aspirador.CargaRayos);
 		
 		//Minimapa
 		if (active) {
 			miniPlayer.IncrementarFading(dBase.FSpeed);
-			miniPlayer.Position2D = fondoRadar.Position2D + 200f*PlayerList.Position2D / terreno.Scale2D;
-			miniPlayer.DiffuseColor = PlayerList.DiffuseColor;
+			miniPlayer.Position2D = fondoRadar.Position2D + 200f*player.Position2D / terreno.Scale2D;
+			miniPlayer.DiffuseColor = player.DiffuseColor;
 		} else {
 			miniPlayer.DecrementarFading(dBase.FSpeed);
 		}

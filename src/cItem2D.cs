@@ -111,15 +111,15 @@ class cItem2D:cAnimation2D
 		}
 	}
 
-	public void SetearYGestionarTexturaActualEnHudParaPlayers(cHud playerHudList, List<cFantasma2D> fantasmaList, cTerrain2D terreno, cTimer temporizadorPartida)
+	public void SetearYGestionarTexturaActualEnHudParaPlayers(cHud playerHud, List<cFantasma2D> fantasmaList, cTerrain2D terreno, cTimer temporizadorPartida)
 	{
 		if(apuntadorAPlayerActivador != null)
 		{
-			playerHudList.SetTextureForItemCapturado(TextureName);
+			playerHud.SetTextureForItemCapturado(TextureName);
 			if(apuntadorAPlayerActivador.ActivarItem || EsUnItemAutomatico())
 			{
 				Activar(fantasmaList, terreno, temporizadorPartida);
-				playerHudList.SetTextureForItemCapturado("invisible");
+				playerHud.SetTextureForItemCapturado("invisible");
 				apuntadorAPlayerActivador = null;
 			}
 		}
@@ -173,11 +173,11 @@ class cItem2D:cAnimation2D
 		apuntadorAPlayerActivador.TextureName = "invisible";
 	}
 	
-	private void GestionarActivacion(cPlayer PlayerList, List<cFantasma2D> fantasmaList, cTerrain2D terreno, cHud playerHudList, cTimer temporizadorPartida)
+	private void GestionarActivacion(cPlayer player, List<cFantasma2D> fantasmaList, cTerrain2D terreno, cHud playerHud, cTimer temporizadorPartida)
 	{
-		if(!Usado && apuntadorAPlayerActivador == null && !Usado && temporizadorAntesDeSerUtil.GetZero() && dBase.Basics.InRadius2D(PlayerList.Position2D, Position2D, Scale.X /2) && !playerHudList.ItemCapturado)
+		if(!Usado && apuntadorAPlayerActivador == null && !Usado && temporizadorAntesDeSerUtil.GetZero() && dBase.Basics.InRadius2D(player.Position2D, Position2D, Scale.X /2) && !playerHud.ItemCapturado)
 		{
-			apuntadorAPlayerActivador = PlayerList;
+			apuntadorAPlayerActivador = player;
 
 			animacionDestello.Play();
 			animacionDestello.Fading = 1f;
@@ -199,7 +199,7 @@ class cItem2D:cAnimation2D
 		}
 	}
 
-	public void UpdateIA(cPlayer PlayerList, List<cFantasma2D> fantasmaList, cTerrain2D terreno, cHud playerHudList, cTimer temporizadorPartida)
+	public void UpdateIA(cPlayer player, List<cFantasma2D> fantasmaList, cTerrain2D terreno, cHud playerHud, cTimer temporizadorPartida)
 	{
 		Play();
 		Update();
@@ -224,8 +224,8 @@ class cItem2D:cAnimation2D
 			animacionDestello.Fading = 0;
 		}
 
-		GestionarActivacion(PlayerList, fantasmaList, terreno, playerHudList, temporizadorPartida);
-		SetearYGestionarTexturaActualEnHudParaPlayers(playerHudList, fantasmaList, terreno, temporizadorPartida);
+		GestionarActivacion(player, fantasmaList, terreno, playerHud, temporizadorPartida);
+		SetearYGestionarTexturaActualEnHudParaPlayers(playerHud, fantasmaList, terreno, temporizadorPartida);
 		GestionarItemNulo();
 		
 		RQG = dBase.Basics.GetRQGInTerrain(Position2D, terreno);

@@ -98,7 +98,7 @@ public class cLogicaPNG
     #endregion
 
     private bool allLoaded = false;
-    private cPlayer PlayerList;
+    private cPlayer player;
     private cMovable3D movableTargetActual;
     private Vector2 escalaPlayers;
 
@@ -187,7 +187,7 @@ public class cLogicaPNG
     private cBasic2DObject fondoMaquinaDestruccionRojos;
     private List<cBasic2DObject> miniFantasmaList = new List<cBasic2DObject>();
 
-    private cHud playerHudList;
+    private cHud playerHud;
     private float fadingHud;
 
     private cManejadorOnomatopeyas manejadorOnomatopeyas;
@@ -642,7 +642,7 @@ public class cLogicaPNG
 
     private void ResetearAntesDeJugar()
     {       
-        PlayerList.NumeroVidasPlayers = 3;
+        player.NumeroVidasPlayers = 3;
         ActivarTransicionEntreNiveles();
     }
 
@@ -928,7 +928,7 @@ public class cLogicaPNG
         Console.WriteLine("-> Loading ghosts");
         for (int i = 0; i < MAX_FANTASMAS_DEFINIDOS; i++)
         {
-            fantasmaList.Add(new cFantasma2D(dBase, dMainNode, PlayerList, manejadorOndasEnergia, manejadorOnomatopeyas, manejadorNubesToxicas, new Vector2(180, 180), true));
+            fantasmaList.Add(new cFantasma2D(dBase, dMainNode, player, manejadorOndasEnergia, manejadorOnomatopeyas, manejadorNubesToxicas, new Vector2(180, 180), true));
             fantasmaList[i].CameraDependantForDrawing = true;
             targetActualFantasma = null;
         }
@@ -1003,9 +1003,9 @@ public class cLogicaPNG
     private void ResucitarTodosLosFantasmasPorSurvivor()
     {
         Console.WriteLine("ResucitarTodosLosFantasmasPorSurvivor");
-        if (!PlayerList.MuertoParaPuntuar())
+        if (!player.MuertoParaPuntuar())
         {
-            manejadorOnomatopeyas.NuevaOnomatopeya(PlayerList.Position2D, "respawn", cManejadorOnomatopeyas.cSonido.s_onomatopeyaGenerico, 100, 2);
+            manejadorOnomatopeyas.NuevaOnomatopeya(player.Position2D, "respawn", cManejadorOnomatopeyas.cSonido.s_onomatopeyaGenerico, 100, 2);
         }
         this.ResetFantasmas(true, false);
     }
@@ -1021,7 +1021,7 @@ public class cLogicaPNG
             }
         }
 
-        if (temporizadorCombos.GetZero() && !PlayerList.MuertoParaPuntuar())
+        if (temporizadorCombos.GetZero() && !player.MuertoParaPuntuar())
         {
             temporizadorCombos.ActualTime = 0.5f; //tiempo entre capturas
             diferenciaFantasmas = numeroFantasmasVivosAntesDeUltimaLectura - numeroFantasmasVivos;
@@ -1029,23 +1029,23 @@ public class cLogicaPNG
 
             if (diferenciaFantasmas >= 20)
             {
-                PlayerList.PuntosObtenidosEnJuego += 1000;
-                manejadorOnomatopeyas.NuevaOnomatopeya(PlayerList.Position2D, "ultraCombo", cManejadorOnomatopeyas.cSonido.s_ultraCombo, 100, 2);
+                player.PuntosObtenidosEnJuego += 1000;
+                manejadorOnomatopeyas.NuevaOnomatopeya(player.Position2D, "ultraCombo", cManejadorOnomatopeyas.cSonido.s_ultraCombo, 100, 2);
             }
             else if (diferenciaFantasmas >= 15)
             {
-                PlayerList.PuntosObtenidosEnJuego += 500;
-                manejadorOnomatopeyas.NuevaOnomatopeya(PlayerList.Position2D, "megaCombo", cManejadorOnomatopeyas.cSonido.s_megaCombo, 100, 2);
+                player.PuntosObtenidosEnJuego += 500;
+                manejadorOnomatopeyas.NuevaOnomatopeya(player.Position2D, "megaCombo", cManejadorOnomatopeyas.cSonido.s_megaCombo, 100, 2);
             }
             else if (diferenciaFantasmas >= 10)
             {
-                PlayerList.PuntosObtenidosEnJuego += 250;
-                manejadorOnomatopeyas.NuevaOnomatopeya(PlayerList.Position2D, "superCombo", cManejadorOnomatopeyas.cSonido.s_superCombo, 100, 2);
+                player.PuntosObtenidosEnJuego += 250;
+                manejadorOnomatopeyas.NuevaOnomatopeya(player.Position2D, "superCombo", cManejadorOnomatopeyas.cSonido.s_superCombo, 100, 2);
             }
             else if (diferenciaFantasmas >= 5)
             {
-                PlayerList.PuntosObtenidosEnJuego += 100;
-                manejadorOnomatopeyas.NuevaOnomatopeya(PlayerList.Position2D, "combo", cManejadorOnomatopeyas.cSonido.s_combo, 100, 2);
+                player.PuntosObtenidosEnJuego += 100;
+                manejadorOnomatopeyas.NuevaOnomatopeya(player.Position2D, "combo", cManejadorOnomatopeyas.cSonido.s_combo, 100, 2);
             }
         }
         temporizadorCombos.Update();
@@ -1055,24 +1055,24 @@ public class cLogicaPNG
     {
         for (int i = 0; i < fantasmaList.Count; i++)
         {
-            if (this.PlayerList.Explosionado && !fantasmaList[i].EsTipoFantasma(cFantasma2D.cTipoFantasma.muerto) && Math.Abs(Vector2.Distance(this.PlayerList.Position2D, fantasmaList[i].Position2D)) < RADIO_EXPLOSION_FANTASMA)
+            if (this.player.Explosionado && !fantasmaList[i].EsTipoFantasma(cFantasma2D.cTipoFantasma.muerto) && Math.Abs(Vector2.Distance(this.player.Position2D, fantasmaList[i].Position2D)) < RADIO_EXPLOSION_FANTASMA)
             {
-                fantasmaList[i].MatarConExplosion(this.PlayerList.Position2D);
+                fantasmaList[i].MatarConExplosion(this.player.Position2D);
             }
-            fantasmaList[i].ComprobarPisoteadoVerde(PlayerList);
-            fantasmaList[i].ComprobarGolpeoGordoOToxico(PlayerList);
+            fantasmaList[i].ComprobarPisoteadoVerde(player);
+            fantasmaList[i].ComprobarGolpeoGordoOToxico(player);
         }
-        this.PlayerList.Explosionado = false;
+        this.player.Explosionado = false;
 
         for (int i = 0; i < fantasmaList.Count; i++)
         {
-            if (PlayerList.Muerto() || PlayerList.InPortal(terreno))
+            if (player.Muerto() || player.InPortal(terreno))
             {
                 targetActualFantasma = null;
             }
             else
             {
-                targetActualFantasma = this.PlayerList;
+                targetActualFantasma = this.player;
             }
             fantasmaList[i].UpdateIA(targetActualFantasma, terreno, temporizadorPartidaRestante);
             if (fantasmaList[i].Explosionado)
@@ -1207,7 +1207,7 @@ public class cLogicaPNG
         {
             splineCameraConvulsion.Restart();
         }
-        playerHudList.ForzarLuz();
+        playerHud.ForzarLuz();
     }
 
     private void UpdateCamera()
@@ -1308,7 +1308,7 @@ public class cLogicaPNG
             }
 
             NewCameraOffset(new Vector3(0, 0 + this.inclinacionForzadaPorJugador, 1500), false);
-            NewCameraTarget(this.PlayerList.Position2D, false);
+            NewCameraTarget(this.player.Position2D, false);
 
             velocidadSeguimientoCamera += dBase.FSpeed / 1000;
             if (velocidadSeguimientoCamera > 40)
@@ -1423,7 +1423,7 @@ public class cLogicaPNG
         dBase.LoadingText = "Players";
         Console.WriteLine("-> Loading Players");
         escalaPlayers = new Vector2(300, 300);
-        PlayerList = new cPlayer(
+        player = new cPlayer(
             dBase,
             dMainNode,
             manejadorOnomatopeyas,
@@ -1435,13 +1435,13 @@ public class cLogicaPNG
             this.terreno.PortalPersonaje.Position2D + new Vector2(0, -50),
             escalaPlayers);
 
-        PlayerList.ActiveChar = false;
+        player.ActiveChar = false;
         Console.WriteLine("-> OK");
     }
 
     private void ResetPlayers()
     {      
-        PlayerList.Reset();
+        player.Reset();
     }
 
     /// <summary>
@@ -1485,42 +1485,42 @@ public class cLogicaPNG
 
     private void ResetearPuntosObtenidosEnJuegoDeTodosLosPlayer()
     {       
-        PlayerList.PuntosObtenidosEnJuego = 0;
+        player.PuntosObtenidosEnJuego = 0;
     }
 
     public void UpdateThreadedPlayers()
     {
-        PlayerList.ActiveChar = true;
+        player.ActiveChar = true;
         movableTargetActual = null;
-        if (dBase.Basics.GetControlPushedBySkemaIndex(6, PlayerList.ControlSkemaType))
+        if (dBase.Basics.GetControlPushedBySkemaIndex(6, player.ControlSkemaType))
         {
-            if (EstaEnConoDeDeteccion(PlayerList.Position2D, terreno.RayMachine.Position2D, PlayerList.UltimaDireccionPersonaje, cAspirador.DISTANCIA_MAXIMA_RAYO))
+            if (EstaEnConoDeDeteccion(player.Position2D, terreno.RayMachine.Position2D, player.UltimaDireccionPersonaje, cAspirador.DISTANCIA_MAXIMA_RAYO))
             {
                 terreno.ActivarRayMachine();
                 movableTargetActual = terreno.RayMachine;
             }
-            PlayerList.MovableTargetUltimo = null;
+            player.MovableTargetUltimo = null;
         }
         else
         {
             //cada vez que no hay disparo, quitamos posibilidad de movableTargetUltimo
-            if (!dBase.Basics.GetControlPushedBySkemaIndex(5, PlayerList.ControlSkemaType))
+            if (!dBase.Basics.GetControlPushedBySkemaIndex(5, player.ControlSkemaType))
             {
-                if (PlayerList.MovableTargetUltimo != null)
+                if (player.MovableTargetUltimo != null)
                 {
-                    PlayerList.MovableTargetUltimo = null;
+                    player.MovableTargetUltimo = null;
                 }
             }
 
             int indexTarget = -1;
             //estamos disparando y tiene target concreto ultimo, comprobamos que siga estando
-            if (PlayerList.MovableTargetUltimo != null)
+            if (player.MovableTargetUltimo != null)
             {
                 for (int i = 0; i < fantasmaList.Count; i++)
                 {
-                    if (!fantasmaList[i].EsTipoFantasma(cFantasma2D.cTipoFantasma.muerto) && fantasmaList[i] == PlayerList.MovableTargetUltimo)
+                    if (!fantasmaList[i].EsTipoFantasma(cFantasma2D.cTipoFantasma.muerto) && fantasmaList[i] == player.MovableTargetUltimo)
                     {
-                        float actualDistToTarget = Math.Abs(Vector2.Distance(PlayerList.Position2D, fantasmaList[i].Position2D));
+                        float actualDistToTarget = Math.Abs(Vector2.Distance(player.Position2D, fantasmaList[i].Position2D));
                         if (actualDistToTarget < cAspirador.DISTANCIA_MAXIMA_RAYO) //mantenemos el antiguo target al no desaparecer de radio
                         {
                             indexTarget = i;
@@ -1531,7 +1531,7 @@ public class cLogicaPNG
             }
             
             //estamos disparando y no tiene target concreto ultimo, buscamos uno por cercania direccional
-            if (indexTarget == -1 && dBase.Basics.GetControlPushedBySkemaIndex(5, PlayerList.ControlSkemaType))
+            if (indexTarget == -1 && dBase.Basics.GetControlPushedBySkemaIndex(5, player.ControlSkemaType))
             {
                 float actualDistToTarget = cGenericMovable.POSICIONATOMARPORCULO2D.X;
                 for (int i = 0; i < fantasmaList.Count; i++)
@@ -1542,26 +1542,26 @@ public class cLogicaPNG
                     {
                         okGameplayTarget = false;
                     }
-                    if (PlayerList.Aspirador.RayoAzul && !fantasmaList[i].EsTipoFantasma(cFantasma2D.cTipoFantasma.azul))
+                    if (player.Aspirador.RayoAzul && !fantasmaList[i].EsTipoFantasma(cFantasma2D.cTipoFantasma.azul))
                     {
                         okGameplayTarget = false;
                     }
-                    if (PlayerList.Aspirador.RayoVerde && !fantasmaList[i].EsTipoFantasma(cFantasma2D.cTipoFantasma.verde))
+                    if (player.Aspirador.RayoVerde && !fantasmaList[i].EsTipoFantasma(cFantasma2D.cTipoFantasma.verde))
                     {
                         okGameplayTarget = false;
                     }
-                    if (PlayerList.Aspirador.RayoRojo && !fantasmaList[i].EsTipoFantasma(cFantasma2D.cTipoFantasma.rojo))
+                    if (player.Aspirador.RayoRojo && !fantasmaList[i].EsTipoFantasma(cFantasma2D.cTipoFantasma.rojo))
                     {
                         okGameplayTarget = false;
                     }
 
                     if (okGameplayTarget)
                     { 
-                        float actualDistToTargetInner = Math.Abs(Vector2.Distance(PlayerList.Position2D, fantasmaList[i].Position2D));
+                        float actualDistToTargetInner = Math.Abs(Vector2.Distance(player.Position2D, fantasmaList[i].Position2D));
                         if (actualDistToTargetInner < actualDistToTarget &&
-                            EstaEnConoDeDeteccion(PlayerList.Position2D, fantasmaList[i].Position2D, PlayerList.UltimaDireccionPersonaje, cAspirador.DISTANCIA_MAXIMA_RAYO))
+                            EstaEnConoDeDeteccion(player.Position2D, fantasmaList[i].Position2D, player.UltimaDireccionPersonaje, cAspirador.DISTANCIA_MAXIMA_RAYO))
                         {
-                            actualDistToTarget = Math.Abs(Vector2.Distance(PlayerList.Position2D, fantasmaList[i].Position2D));
+                            actualDistToTarget = Math.Abs(Vector2.Distance(player.Position2D, fantasmaList[i].Position2D));
                             indexTarget = i;
                         }
                     }
@@ -1571,14 +1571,14 @@ public class cLogicaPNG
             if (indexTarget != -1)
             {
                 this.movableTargetActual = fantasmaList[indexTarget];
-                PlayerList.MovableTargetUltimo = this.movableTargetActual;
+                player.MovableTargetUltimo = this.movableTargetActual;
             }
             else
             {
-                PlayerList.MovableTargetUltimo = null;
+                player.MovableTargetUltimo = null;
             }
         }
-        PlayerList.UpdateIA(PlayerList, 1, terreno, movableTargetActual, manejadorOndasEnergia);
+        player.UpdateIA(player, 1, terreno, movableTargetActual, manejadorOndasEnergia);
     }
 
     public void UpdatePlayers()
@@ -1661,11 +1661,11 @@ public class cLogicaPNG
                 posicionRealMeteoritoActual = meteoritoList[i].Position2D - new Vector2(0, -100 + (meteoritoList[i].Scale2D.Y / 2));
                 meteoritoSplineList[i].UpdateUntilEnd(meteoritoVelocidadList[i]);
 
-                if (PlayerList.TemporizadorEntreCambios.GetZero() && Vector2.Distance(PlayerList.Position2D, posicionRealMeteoritoActual) < 300)
+                if (player.TemporizadorEntreCambios.GetZero() && Vector2.Distance(player.Position2D, posicionRealMeteoritoActual) < 300)
                 {
-                    PlayerList.TemporizadorEntreCambios.ActualTime = 1;
-                    PlayerList.ActivarRebote(Vector2.Normalize(PlayerList.Position2D - posicionRealMeteoritoActual));
-                    PlayerList.PorcentajeVida -= 10;
+                    player.TemporizadorEntreCambios.ActualTime = 1;
+                    player.ActivarRebote(Vector2.Normalize(player.Position2D - posicionRealMeteoritoActual));
+                    player.PorcentajeVida -= 10;
                 }
                 if (meteoritoSplineList[i].EndState)
                 {
@@ -1920,7 +1920,7 @@ public class cLogicaPNG
     {
         if (pasarDeNivel)
         {
-            PlayerList.TemporizadorInvencible.ActualTime = 2;
+            player.TemporizadorInvencible.ActualTime = 2;
             temporizadorAntesDeResurrecion.ActualTime = 15;
             if (temporizadorAntesDePasarASiguientePartida.ActualTime > 1)
             {
@@ -1939,7 +1939,7 @@ public class cLogicaPNG
                 {
                     this.temporizadorPartidaRestante.ActualTime = listaDefinicionesNivel[nivelJuego].defNivel.tiempo;
                     this.marcadorTiempoRestantePartida.SetValue(0);
-                    PlayerList.PorcentajeVida = 100;
+                    player.PorcentajeVida = 100;
                     ActivarTransicionEntreNiveles();
                 }
             }
@@ -1978,7 +1978,7 @@ public class cLogicaPNG
             }
 
             todosLosPlayersMuertos = true;
-            if (!PlayerList.Muerto())
+            if (!player.Muerto())
             {
                 todosLosPlayersMuertos = false;
             }
@@ -1989,9 +1989,9 @@ public class cLogicaPNG
                 todosLosPlayerActivosSinVidas = true;
                 if (nivelJuego >= 6)
                 {
-                    PlayerList.NumeroVidasPlayers -= 1;
+                    player.NumeroVidasPlayers -= 1;
                 }
-                if (PlayerList.NumeroVidasPlayers > 0)
+                if (player.NumeroVidasPlayers > 0)
                 {
                     todosLosPlayerActivosSinVidas = false;
                 }
@@ -2016,7 +2016,7 @@ public class cLogicaPNG
     {
         if (pasarDeNivel)
         {
-            PlayerList.TemporizadorInvencible.ActualTime = 2;
+            player.TemporizadorInvencible.ActualTime = 2;
             temporizadorAntesDeResurrecion.ActualTime = 15;
             if (temporizadorAntesDePasarASiguientePartida.ActualTime > 1)
             {
@@ -2035,7 +2035,7 @@ public class cLogicaPNG
                 {
                     this.temporizadorPartidaRestante.ActualTime = listaDefinicionesNivel[nivelJuego].defNivel.tiempo;
                     this.marcadorTiempoRestantePartida.SetValue(0);
-                    PlayerList.PorcentajeVida = 100;
+                    player.PorcentajeVida = 100;
                     ActivarTransicionEntreNiveles();
                 }
             }
@@ -2082,7 +2082,7 @@ public class cLogicaPNG
             temporizadorAntesDeResurrecion.Update();
 
             todosLosPlayersMuertos = true;
-            if (!PlayerList.Muerto())
+            if (!player.Muerto())
             {
                 todosLosPlayersMuertos = false;
             }
@@ -2092,9 +2092,9 @@ public class cLogicaPNG
                 todosLosPlayerActivosSinVidas = true;
                 if (nivelJuego >= 6)
                 {
-                    PlayerList.NumeroVidasPlayers -= 1;
+                    player.NumeroVidasPlayers -= 1;
                 }
-                if (PlayerList.NumeroVidasPlayers > 0)
+                if (player.NumeroVidasPlayers > 0)
                 {
                     todosLosPlayerActivosSinVidas = false;
                 }
@@ -2119,7 +2119,7 @@ public class cLogicaPNG
     {
         if (pasarDeNivel)
         {
-            PlayerList.TemporizadorInvencible.ActualTime = 2;
+            player.TemporizadorInvencible.ActualTime = 2;
             temporizadorAntesDeResurrecion.ActualTime = 15;
             if (temporizadorAntesDePasarASiguientePartida.ActualTime > 1)
             {
@@ -2138,7 +2138,7 @@ public class cLogicaPNG
                 {
                     this.temporizadorPartidaRestante.ActualTime = listaDefinicionesNivel[nivelJuego].defNivel.tiempo;
                     this.marcadorTiempoRestantePartida.SetValue(0);
-                    PlayerList.PorcentajeVida = 100;
+                    player.PorcentajeVida = 100;
                     ActivarTransicionEntreNiveles();
                 }
             }
@@ -2185,7 +2185,7 @@ public class cLogicaPNG
             temporizadorAntesDeResurrecion.Update();
 
             todosLosPlayersMuertos = true;
-            if (!PlayerList.Muerto())
+            if (!player.Muerto())
             {
                 todosLosPlayersMuertos = false;
             }
@@ -2195,9 +2195,9 @@ public class cLogicaPNG
                 todosLosPlayerActivosSinVidas = true;
                 if (nivelJuego >= 6)
                 {
-                    PlayerList.NumeroVidasPlayers -= 1;
+                    player.NumeroVidasPlayers -= 1;
                 }
-                if (PlayerList.NumeroVidasPlayers > 0)
+                if (player.NumeroVidasPlayers > 0)
                 {
                     todosLosPlayerActivosSinVidas = false;
                 }
@@ -2221,7 +2221,7 @@ public class cLogicaPNG
     {
         if (pasarDeNivel)
         {
-            PlayerList.TemporizadorInvencible.ActualTime = 2;
+            player.TemporizadorInvencible.ActualTime = 2;
             temporizadorAntesDeResurrecion.ActualTime = 15;
             if (temporizadorAntesDePasarASiguientePartida.ActualTime > 1)
             {
@@ -2240,7 +2240,7 @@ public class cLogicaPNG
                 {
                     this.temporizadorPartidaRestante.ActualTime = listaDefinicionesNivel[nivelJuego].defNivel.tiempo;
                     this.marcadorTiempoRestantePartida.SetValue(0);
-                    PlayerList.PorcentajeVida = 100;
+                    player.PorcentajeVida = 100;
                     ActivarTransicionEntreNiveles();
                 }
             }
@@ -2287,7 +2287,7 @@ public class cLogicaPNG
             temporizadorAntesDeResurrecion.Update();
 
             todosLosPlayersMuertos = true;
-            if (!PlayerList.Muerto())
+            if (!player.Muerto())
             {
                 todosLosPlayersMuertos = false;
             }
@@ -2297,9 +2297,9 @@ public class cLogicaPNG
                 todosLosPlayerActivosSinVidas = true;
                 if (nivelJuego >= 6)
                 {
-                    PlayerList.NumeroVidasPlayers -= 1;
+                    player.NumeroVidasPlayers -= 1;
                 }
-                if (PlayerList.NumeroVidasPlayers > 0)
+                if (player.NumeroVidasPlayers > 0)
                 {
                     todosLosPlayerActivosSinVidas = false;
                 }
@@ -2323,7 +2323,7 @@ public class cLogicaPNG
     {
         if (pasarDeNivel)
         {
-            PlayerList.TemporizadorInvencible.ActualTime = 2;
+            player.TemporizadorInvencible.ActualTime = 2;
             temporizadorAntesDeResurrecion.ActualTime = 15;
             if (temporizadorAntesDePasarASiguientePartida.ActualTime > 1)
             {
@@ -2342,7 +2342,7 @@ public class cLogicaPNG
                 {
                     this.temporizadorPartidaRestante.ActualTime = listaDefinicionesNivel[nivelJuego].defNivel.tiempo;
                     this.marcadorTiempoRestantePartida.SetValue(0);
-                    PlayerList.PorcentajeVida = 100;
+                    player.PorcentajeVida = 100;
                     ActivarTransicionEntreNiveles();
                 }
             }
@@ -2390,7 +2390,7 @@ public class cLogicaPNG
             temporizadorAntesDeResurrecion.Update();
 
             todosLosPlayersMuertos = true;
-            if (!PlayerList.Muerto())
+            if (!player.Muerto())
             {
                 todosLosPlayersMuertos = false;
             }
@@ -2400,9 +2400,9 @@ public class cLogicaPNG
                 todosLosPlayerActivosSinVidas = true;
                 if (nivelJuego >= 6)
                 {
-                    PlayerList.NumeroVidasPlayers -= 1;
+                    player.NumeroVidasPlayers -= 1;
                 }
-                if (PlayerList.NumeroVidasPlayers > 0)
+                if (player.NumeroVidasPlayers > 0)
                 {
                     todosLosPlayerActivosSinVidas = false;
                 }
@@ -2426,7 +2426,7 @@ public class cLogicaPNG
     {
         if (pasarDeNivel)
         {
-            PlayerList.TemporizadorInvencible.ActualTime = 2;
+            player.TemporizadorInvencible.ActualTime = 2;
             temporizadorAntesDeResurrecion.ActualTime = 15;
             if (temporizadorAntesDePasarASiguientePartida.ActualTime > 1)
             {
@@ -2445,7 +2445,7 @@ public class cLogicaPNG
                 {
                     this.temporizadorPartidaRestante.ActualTime = listaDefinicionesNivel[nivelJuego].defNivel.tiempo;
                     this.marcadorTiempoRestantePartida.SetValue(0);
-                    PlayerList.PorcentajeVida = 100;
+                    player.PorcentajeVida = 100;
                     ActivarTransicionEntreNiveles();
                 }
             }
@@ -2492,7 +2492,7 @@ public class cLogicaPNG
             temporizadorAntesDeResurrecion.Update();
 
             todosLosPlayersMuertos = true;
-            if (!PlayerList.Muerto())
+            if (!player.Muerto())
             {
                 todosLosPlayersMuertos = false;
             }
@@ -2502,9 +2502,9 @@ public class cLogicaPNG
                 todosLosPlayerActivosSinVidas = true;
                 if (nivelJuego >= 6)
                 {
-                    PlayerList.NumeroVidasPlayers -= 1;
+                    player.NumeroVidasPlayers -= 1;
                 }
-                if (PlayerList.NumeroVidasPlayers > 0)
+                if (player.NumeroVidasPlayers > 0)
                 {
                     todosLosPlayerActivosSinVidas = false;
                 }
@@ -2772,7 +2772,7 @@ public class cLogicaPNG
                     }
                     else
                     {
-                        PlayerList.PutInPortal();
+                        player.PutInPortal();
                         logicState = cLogicState.updating;
                     }
                 }
@@ -2832,7 +2832,7 @@ public class cLogicaPNG
 
     private void UpdateJefeFinal()
     {
-        JefeFinal.UpdateIA(PlayerList);
+        JefeFinal.UpdateIA(player);
     }
 
     #endregion
@@ -2876,14 +2876,14 @@ public class cLogicaPNG
         terreno.Reset(listaDefinicionesNivel[nivelJuego]);
     }
 
-    private void UpdateThreadedTerrain(cPlayer PlayerList)
+    private void UpdateThreadedTerrain(cPlayer player)
     {
-        terreno.UpdateIA(PlayerList);
+        terreno.UpdateIA(player);
     }
 
     public void UpdateTerrain()
     {
-        UpdateThreadedTerrain(PlayerList);
+        UpdateThreadedTerrain(player);
     }
 
     #endregion
@@ -2993,7 +2993,7 @@ public class cLogicaPNG
     {
         for (int i = 0; i < itemList.Count; i++)
         {
-            itemList[i].UpdateIA(PlayerList, fantasmaList, terreno,  playerHudList, temporizadorPartidaRestante);
+            itemList[i].UpdateIA(player, fantasmaList, terreno,  playerHud, temporizadorPartidaRestante);
         }
     }
 
@@ -3036,7 +3036,7 @@ public class cLogicaPNG
         fondoMaquinaDestruccionRojos = new cBasic2DObject(dBase, "fondoMaquinaDestruccionRojos", new Vector2(100, -620), new Vector2(25, 25), 8501, true);
         fondoMaquinaDestruccionRojos.Fading = 0;
 
-        playerHudList = new cHud(dBase);
+        playerHud = new cHud(dBase);
 
 
 
@@ -3117,7 +3117,7 @@ public class cLogicaPNG
             fondoMaquinaDestruccionRojos.Fading = fadingHud;
         }
 
-        playerHudList.SetGlobalFading(fadingHud);
+        playerHud.SetGlobalFading(fadingHud);
 
         for (int i = 0; i < fantasmaList.Count; i++)
         {
@@ -3130,7 +3130,7 @@ public class cLogicaPNG
         fondoRadar.Position2D = new Vector2(840, -580);
         fondoTapaViewports.TextureName = "tapaViewportsPlayer_1";
 
-        playerHudList.Activate();
+        playerHud.Activate();
 
         fondoMaquinaRayos.Position2D = fondoRadar.Position2D + 200 * (terreno.RayMachine.Position2D / terreno.Scale2D);
         fondoPortalPersonajes.Position2D = fondoRadar.Position2D + 200 * (terreno.PortalPersonaje.Position2D / terreno.Scale2D);
@@ -3139,14 +3139,14 @@ public class cLogicaPNG
 
     public void ResetHUD()
     {
-        playerHudList.DesactivateItem();
+        playerHud.DesactivateItem();
         if (listaDefinicionesNivel[nivelJuego].defNivel.horaDelDia == 1)
         {
-            playerHudList.ActivarCapaNocturna();
+            playerHud.ActivarCapaNocturna();
         }
         else
         {
-            playerHudList.DesactivarCapaNocturna();
+            playerHud.DesactivarCapaNocturna();
         }
     }
 
@@ -3178,7 +3178,7 @@ public class cLogicaPNG
             this.marcadorNumeroFantasmasVivos.SetValue(numeroFantasmasVivos);
             this.marcadorNivelJuego.SetValue(nivelJuego);
 
-            this.playerHudList.UpdateIA(PlayerList, true, PlayerList.PuntosObtenidosEnJuego, fondoRadar, terreno, numeroFantasmasVivos);
+            this.playerHud.UpdateIA(player, true, player.PuntosObtenidosEnJuego, fondoRadar, terreno, numeroFantasmasVivos);
 
             for (int i = 0; i < miniFantasmaList.Count; i++)
             {
@@ -3202,7 +3202,7 @@ public class cLogicaPNG
             accionMenuPrincipal == cAccionMenuPrincipal.salir || 
             accionMenuPrincipal == cAccionMenuPrincipal.versus)
         {
-            playerHudList.DesactivarCapaNocturna();
+            playerHud.DesactivarCapaNocturna();
         }
     }
 

@@ -800,7 +800,7 @@ public class cPlayer : cAnimation2D
         }
     }
 
-    public void GestionarEstadoNormal(cPlayer PlayerList, int activePlayers, cTerrain2D terreno, cMovable3D target, cManejadorOndasEnergia manejadorOndasEnergia)
+    public void GestionarEstadoNormal(cPlayer player, int activePlayers, cTerrain2D terreno, cMovable3D target, cManejadorOndasEnergia manejadorOndasEnergia)
     {
         sonido_protagonistaAgotado.Stop();
 
@@ -1049,7 +1049,7 @@ public class cPlayer : cAnimation2D
         TemporizadorEntreCambios.Update();
     }
 
-    public void UpdateIA(cPlayer PlayerList, int activePlayers, cTerrain2D terreno, cMovable3D target, cManejadorOndasEnergia manejadorOndasEnergia)
+    public void UpdateIA(cPlayer player, int activePlayers, cTerrain2D terreno, cMovable3D target, cManejadorOndasEnergia manejadorOndasEnergia)
     {
         if (activeChar)
         {
@@ -1082,7 +1082,7 @@ public class cPlayer : cAnimation2D
 
                 if (temporizadorAturdido.GetZero())
                 {
-                    GestionarEstadoNormal(PlayerList, activePlayers, terreno, target, manejadorOndasEnergia);
+                    GestionarEstadoNormal(player, activePlayers, terreno, target, manejadorOndasEnergia);
                 }
                 else
                 {

@@ -626,7 +626,7 @@ public class cTerrain2D : cFondo2D
 
     
     
-    public void UpdateIA(cPlayer PlayerList )
+    public void UpdateIA(cPlayer player )
     {
         UpdateNubes();
         UpdatePortal();

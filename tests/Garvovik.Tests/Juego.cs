@@ -73,7 +73,7 @@ public sealed class Juego : IDisposable
 
     public cBase Base { get { return Campo<cBase>(Game, "dBase"); } }
     public cLogicaPNG Logica { get { return Campo<cLogicaPNG>(Game, "logicaJuegoPNG"); } }
-    public cPlayer Player { get { return Campo<cPlayer>(Logica, "PlayerList"); } }
+    public cPlayer Player { get { return Campo<cPlayer>(Logica, "player"); } }
     public string Estado { get { return Campo<object>(Logica, "logicState").ToString(); } }
     public string Menu { get { return Campo<object>(Logica, "accionMenuPrincipal").ToString(); } }
     public int Nivel { get { return Campo<int>(Logica, "nivelJuego"); } }
