@@ -148,12 +148,12 @@ public class cDepthOfFieldManager
                 device.SetRenderTarget(GaussianHRT);//Vamos a trabajar sobre esta textura, macro textura
                 // The step is one texel: a width of 800 gives dx 0.00125 and dy 0, so the taps
                 // spread along rows only.
-                SetBlurEffectParameters(1.0f / (float)device.Viewport.Width, 0);
+                SetBlurEffectParameters(1.0f / device.Viewport.Width, 0);
                 DrawQuad(resolveTarget, gaussianBlur);
 
                 // vertical gaussian blur
                 device.SetRenderTarget(GaussianVRT);//Especificamos como TARGET EL GaussianRVT....gaussianVertical
-                SetBlurEffectParameters(0, 1.0f / (float)device.Viewport.Height);
+                SetBlurEffectParameters(0, 1.0f / device.Viewport.Height);
                 // The vertical pass reads the horizontal result, so the two passes together form a
                 // two-dimensional blur.
                 DrawQuad(GaussianHRT, gaussianBlur);

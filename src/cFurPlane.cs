@@ -60,7 +60,7 @@ public class cFurPlane {
         furEffect.Parameters["Texture"].SetValue(furColorTexture);
         for (int a = 0; a < nrOfLayers; a++) {
             // CurrentLayer steps 0, 0.05 … 0.95 over 20 layers. Apply pushes each new value.
-            furEffect.Parameters["CurrentLayer"].SetValue((((float)a) / ((float)nrOfLayers)));
+            furEffect.Parameters["CurrentLayer"].SetValue((float)a / nrOfLayers);
             furEffect.CurrentTechnique.Passes[0].Apply();
             if (automaticGeometry) {
                 DrawAutomaticGeometry();
@@ -87,7 +87,7 @@ public class cFurPlane {
             int indexY = rnd.Next(heightFurTexture);
             int indexX = rnd.Next(widthFurTexture);
             int number = Math.Min(i / pixelesAmarillosLayer, nrOfLayers);
-            float intensidad = (((float)number) / ((float)this.nrOfLayers));
+            float intensidad = (float)number / this.nrOfLayers;
             colors[indexY * widthFurTexture + indexX] = new Color((byte)(intensidad * 255), (byte)0, (byte)0, (byte)255);
         }
         furTexture.SetData<Color>(colors);

@@ -268,7 +268,7 @@ public class cHud {
 		barraRayo_relleno.Scale2D = new Vector2(80f * player.Aspirador.CargaRayos / 100f, 40f);
 		barraRayo_relleno.Position2D = new Vector2(barraRayo_pila.Position2D.X - barraRayo_pila.Scale2D.X / 2f + barraRayo_relleno.Scale2D.X / 2f, -740f) + offsetHud;
 
-		barraVida_relleno.Scale2D = new Vector2((float)(80 * (int)player.PorcentajeVida / 100), 40f);
+		barraVida_relleno.Scale2D = new Vector2(80 * (int)player.PorcentajeVida / 100, 40f);
 		barraVida_relleno.Position2D = new Vector2(barraVida_pila.Position2D.X - barraVida_pila.Scale2D.X / 2f + barraVida_relleno.Scale2D.X/2f, -740f) + offsetHud;
 
 		barraResistencia_relleno.Scale2D = new Vector2(80f * player.PorcentajeResistencia / 100f, 40f);

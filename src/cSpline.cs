@@ -132,7 +132,7 @@ public class cSpline {
     //Se obtiene la proporcion que hemos recorrido en la spline
     public float GetLengthProportion() {
         // Fraction travelled, from 0 to 1; for example 999.5 of 1999 gives about 0.5.
-        return (float)(actualLength / totalLength);
+        return actualLength / totalLength;
     }
     #endregion
 

@@ -32,7 +32,7 @@ public class cWaterTipeA : cMovable3D {
     //Update
     public void Update(float framespeeed) {
         // Starts at 0 and grows without limit: a framespeeed of 16.67 adds about 0.0917 per call.
-        velocidad += ((float)framespeeed / (float)(1000.0)) * 5.5f;
+        velocidad += (framespeeed / 1000.0f) * 5.5f;
         fxOceano.Parameters["time_0_X"].SetValue(velocidad);
     }
 
