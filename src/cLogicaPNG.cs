@@ -497,14 +497,14 @@ public class cLogicaPNG
     private void CargandoEscena()
     {
         SpriteSheet spriteSheetEscena1 = dBase.ContentManager.Load<SpriteSheet>("SpriteSheet/escenarioParte1");
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < cTerrain2D.NUM_ESCENARIOS; i++)
         {
             for (int j = 0; j < 3; j++)
             {
                 LoadTextureInDictionary(spriteSheetEscena1, "objetosGrandes_escenario_" + (i + 1).ToString() + "_" + (j + 1).ToString(), new animLimits2D(-1, -1), 0, 0);
             }
         }
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < cTerrain2D.NUM_ESCENARIOS; i++)
         {
             for (int j = 0; j < 3; j++)
             {
@@ -514,14 +514,14 @@ public class cLogicaPNG
         spriteSheetEscena1.Texture.Dispose();
 
         SpriteSheet spriteSheetEscena2 = dBase.ContentManager.Load<SpriteSheet>("SpriteSheet/escenarioParte2");
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < cTerrain2D.NUM_ESCENARIOS; i++)
         {
             for (int j = 0; j < 3; j++)
             {
                 LoadTextureInDictionary(spriteSheetEscena2, "objetosPequenos_escenario_" + (i + 1).ToString() + "_" + (j + 1).ToString(), new animLimits2D(-1, -1), 0, 0);
             }
         }
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < cTerrain2D.NUM_ESCENARIOS; i++)
         {
             for (int j = 0; j < 3; j++)
             {
