@@ -1,6 +1,6 @@
 /*
- * One test a job of the game, each through the real EctoplasmicGame as Program starts it, with
- * keys and mouse buttons given as a player gives them.
+ * One test for each thing the game does, each through the real EctoplasmicGame as Program starts
+ * it, with keys and mouse buttons given as a player gives them.
  */
 using System;
 using System.Collections.Generic;
