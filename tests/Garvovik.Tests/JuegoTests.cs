@@ -390,24 +390,26 @@ public class JuegoTests
                 object verde = j.Fantasma("verde");
                 Juego.Campo<cTimer>(verde, "temporizadorActualizacion").ActualTime = 1000;
                 Vector2 donde = j.Player.Position2D + new Vector2(250, 0);
-                cSpline vuelo = Juego.Campo<cSpline>(verde, "splineMovimiento");
-                vuelo.Clear();
-                vuelo.Restart();
-                vuelo.AddPoint2D(donde, false);
-                vuelo.AddPoint2D(donde, true);
+                Fijar(Juego.Campo<cSpline>(verde, "splineMovimiento"), donde);
                 cAnimation2D meteorito = Juego.Campo<List<cAnimation2D>>(j.Logica, "meteoritoList")[0];
                 cSpline caida = Juego.Campo<List<cSpline>>(j.Logica, "meteoritoSplineList")[0];
                 Juego.Campo<List<float>>(j.Logica, "meteoritoVelocidadList")[0] = 1;
                 Vector2 punto = donde - new Vector2(0, 100 - meteorito.Scale2D.Y / 2);
-                caida.Clear();
-                caida.Restart();
-                caida.AddPoint2D(punto, false);
-                caida.AddPoint2D(punto, true);
+                Fijar(caida, punto);
                 float vida = j.Player.PorcentajeVida;
                 j.Hasta(() => j.Player.PorcentajeVida <= vida - 10, 2, "player hurt by the meteor");
                 j.Hasta(() => Juego.Campo<bool>(verde, "muriendo"), 6, "ghost killed by the meteor");
             }
         });
+    }
+
+    // A path that starts and ends at one point keeps what follows it there.
+    static void Fijar(cSpline s, Vector2 punto)
+    {
+        s.Clear();
+        s.Restart();
+        s.AddPoint2D(punto, false);
+        s.AddPoint2D(punto, true);
     }
 
     static int Niveles(Juego j) { return Juego.Campo<List<cDefinicionNivel>>(j.Logica, "listaDefinicionesNivel").Count; }
