@@ -192,6 +192,8 @@ public class JuegoTests
                 Assert.True(Juego.Prop<Vector2>(azul, "Scale2D").X > 270, "scale " + Juego.Prop<Vector2>(azul, "Scale2D").X);
                 j.Frames(160);
                 Assert.Equal(180f, Juego.Prop<Vector2>(azul, "Scale2D").X);
+                // It may have just hit him where he stood: a second hit waits a second after that.
+                p.TemporizadorEntreCambios.ActualTime = 0;
                 float vida = p.PorcentajeVida;
                 p.Position2D = Juego.Prop<Vector2>(azul, "Position2D") + new Vector2(0, 40);
                 j.Hasta(() => p.PorcentajeVida < vida, 1, "hurt by the blue ghost");
